@@ -1,0 +1,33 @@
+namespace MelroRio.Client.Pages;
+
+///
+/// Hlavní stránka mobilní aplikace.
+/// 
+public partial class MainPage : TabbedPage
+{
+    public static BindableProperty CanNavigateProperty = BindableProperty.Create(nameof(CanNavigate), typeof(bool), typeof(MainPage), true, BindingMode.OneWay);
+
+    public bool CanNavigate { get => (bool)GetValue(CanNavigateProperty); set => SetValue(CanNavigateProperty, value); }
+
+    /// 
+    /// Vytvoří novou hlavní stránku.
+    /// 
+    public MainPage()
+	{
+		InitializeComponent();
+		// Binding to itself lets the XAML title follow CurrentPage.Title.
+		BindingContext = this;
+		Loaded += MainPage_Loaded;
+	}
+
+	private async void MainPage_Loaded(object sender, EventArgs e)
+	{
+	}
+
+	protected override bool OnBackButtonPressed()
+	{
+		// Returning true consumes the back press, so while CanNavigate is false the hardware back
+		// button cannot leave the screen.
+		return CanNavigate ? base.OnBackButtonPressed() : true;
+	}
+}
