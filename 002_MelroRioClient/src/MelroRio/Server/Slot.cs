@@ -1,0 +1,25 @@
+namespace MelroRio.Server {
+
+    /// <summary>
+    /// Slot that can be reserved
+    /// </summary>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("NJsonSchema", "14.1.0.0 (NJsonSchema v11.0.2.0 (Newtonsoft.Json v13.0.0.0))")]
+    public partial class Slot
+    {
+        
+        [Newtonsoft.Json.JsonProperty("id", Required = Newtonsoft.Json.Required.DisallowNull, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public long Id { get; set; }
+        
+        /// <summary>
+        /// Start (UTC)
+        /// </summary>
+        [Newtonsoft.Json.JsonProperty("timeFrom", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public System.DateTime? TimeFrom { get; set; }
+        
+        /// <summary>
+        /// End (UTC)
+        /// </summary>
+        [Newtonsoft.Json.JsonProperty("timeTo", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public System.DateTime? TimeTo { get; set; }
+    }
+}

@@ -1,0 +1,16 @@
+namespace MelroRio.Server {
+
+    /// <summary>
+    /// Verification code of a pending login
+    /// </summary>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("NJsonSchema", "14.1.0.0 (NJsonSchema v11.0.2.0 (Newtonsoft.Json v13.0.0.0))")]
+    public partial class VerifyLoginReq : GenericRequest
+    {
+        
+        [Newtonsoft.Json.JsonProperty("loginId", Required = Newtonsoft.Json.Required.DisallowNull, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public System.Guid LoginId { get; set; }
+        
+        [Newtonsoft.Json.JsonProperty("verificationCode", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public string VerificationCode { get; set; }
+    }
+}
