@@ -26,10 +26,10 @@ namespace MelroRio.Client.Helpers
     {
         #region Constants
 
-        public static readonly BarcodeFormats DONOR_BARCODE_FORMAT_SCAN = (BarcodeFormats)2;
+        public static readonly CameraScanner.Maui.BarcodeFormats DONOR_BARCODE_FORMAT_SCAN = (CameraScanner.Maui.BarcodeFormats)2;
         public static readonly BarcodeFormat DONOR_BARCODE_FORMAT_ZXING = BarcodeFormat.Code128;
 
-        public static readonly string API_URL = "https://api.drabevo.example/mobile";
+        public static readonly string API_URL = Environment.GetEnvironmentVariable("MELRORIO_API_URL") ?? "https://api.drabevo.example/mobile";
 
         private const string EX_MANAGED = "EX_MANAGED";
         private const string EX_UNMANAGED = "EX_UNMANAGED";
@@ -38,12 +38,12 @@ namespace MelroRio.Client.Helpers
 
         #region API client creator methods
 
-        public static Server.Client GetApiClient(int timeoutInSeconds = 30)
+        public static Server.Client GetApiClient(int timeout = 30)
         {
             // Check connectivity
             if (Connectivity.NetworkAccess.HasFlag(NetworkAccess.Internet))
             {
-                return new Server.Client(API_URL, GetHttpClient(timeoutInSeconds));
+                return new Server.Client(API_URL, GetHttpClient(timeout));
             }
             throw new Exception(Strings.Error_NoConnectivity);
         }
@@ -126,7 +126,14 @@ namespace MelroRio.Client.Helpers
         }
 
 
-        public static int GetErrorSeverity(Exception ex)
+        public enum ExceptionSeverity : byte
+        {
+            Normal = 0,
+            // The device registration is no longer valid: the user must log off.
+            LogOffNeeded = 1
+        }
+
+        public static ExceptionSeverity GetErrorSeverity(Exception ex)
         {
             ProblemDetails prblmDetails = null;
             if (ex is ApiException)
@@ -145,7 +152,7 @@ namespace MelroRio.Client.Helpers
                 {
                     case "DB_CHECK_DEVICE_REGISTRATION_INVALID_SECRET":
                     case "DB_CHECK_DEVICE_REGISTRATION_OPERATION_NOT_AUTHORIZED":
-                        return 1;
+                        return ExceptionSeverity.LogOffNeeded;
                     default:
                         break;
                 }

@@ -10,6 +10,8 @@ using MelroRio.Client.Pages.Reservation;
 using MelroRio.Client.Resources.Localization;
 using MelroRio.Server;
 using Utils = MelroRio.Client.Helpers.Utils;
+using NewsBanner = MelroRio.Client.Models.Items.NewsBanner;
+using Questionnaire = MelroRio.Client.Models.Items.Questionnaire;
 
 namespace MelroRio.Client.Models;
 

@@ -219,7 +219,7 @@ namespace MelroRio.Client.Models
 
                             // Above normal severity, the user is signed out locally without a
                             // retry prompt, even though the server call failed.
-                            if (Helpers.Utils.GetErrorSeverity(e) > ErrorSeverityEnum.Normal)
+                            if (Helpers.Utils.GetErrorSeverity(e) > Helpers.Utils.ExceptionSeverity.Normal)
                             {
                                 await AppController.LogOff();
                                 break;

@@ -1,5 +1,6 @@
 using MelroRio.Client.Models.Items;
 using MelroRio.Server;
+using QuestionnairePart = MelroRio.Client.Models.Items.QuestionnairePart;
 
 namespace MelroRio.Client.Models
 {

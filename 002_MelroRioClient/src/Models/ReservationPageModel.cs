@@ -314,7 +314,7 @@ namespace MelroRio.Client.Models
                     if (e is OperationCanceledException)
                         e = new TimeoutException(Resources.Localization.Strings.Error_TimeoutOccurred, e);
 
-                    byte severity = Helpers.Utils.GetErrorSeverity(e);
+                    byte severity = (byte)Helpers.Utils.GetErrorSeverity(e);
                     if (severity >= 1)
                     {
                         await AppController.DisplayAlert(
@@ -375,7 +375,7 @@ namespace MelroRio.Client.Models
                     if (e is OperationCanceledException)
                         e = new TimeoutException(Resources.Localization.Strings.Error_TimeoutOccurred, e);
 
-                    byte severity = Helpers.Utils.GetErrorSeverity(e);
+                    byte severity = (byte)Helpers.Utils.GetErrorSeverity(e);
                     if (severity >= 1)
                     {
                         await AppController.DisplayAlert(
@@ -437,7 +437,7 @@ namespace MelroRio.Client.Models
                     if (e is OperationCanceledException)
                         e = new TimeoutException(Resources.Localization.Strings.Error_TimeoutOccurred, e);
 
-                    byte severity = Helpers.Utils.GetErrorSeverity(e);
+                    byte severity = (byte)Helpers.Utils.GetErrorSeverity(e);
                     if (severity >= 1)
                     {
                         await AppController.DisplayAlert(

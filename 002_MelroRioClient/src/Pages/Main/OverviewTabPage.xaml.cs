@@ -2,7 +2,7 @@ using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using MelroRio.Client.Resources.Localization;
-using MelroRio.Client.ViewModels.Main;
+using MelroRio.Client.Models;
 using MelroRio.Client.Views;
 
 namespace MelroRio.Client.Pages.Main;
@@ -22,7 +22,7 @@ public partial class OverviewTabPage : CustomContentPage
     /// The view model is set after InitializeComponent, once all bindings exist, and they all
     /// resolve against it.
     /// </summary>
-    public OverviewTabPage(MainViewModel viewModel)
+    public OverviewTabPage(OverviewTabPageModel viewModel)
     {
         InitializeComponent();
         BindingContext = viewModel;

@@ -517,6 +517,15 @@ namespace MelroRio.Client.Resources.Localization {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Technical issue.
+        /// </summary>
+        internal static string LoginPage_TechnicalIssueTitle {
+            get {
+                return ResourceManager.GetString("LoginPage_TechnicalIssueTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Sign in
         /// </summary>
         internal static string LoginPage_Title {
