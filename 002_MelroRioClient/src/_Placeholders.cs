@@ -1,9 +1,4 @@
 // TEMPORARY placeholders so the project compiles while the real pages are written. Delete each piece when its real one lands.
-namespace MelroRio.Client.Models
-{
-    public class LoginPageModel { public bool splashScreenProcess; public Task DisplayError(string title, Exception ex) => Task.CompletedTask; }
-    public class LoginVerificationPageModel { }
-}
 namespace MelroRio.Client.Pages.Main
 {
     public partial class ProfileTabPage : MelroRio.Client.Views.CustomContentPage { }

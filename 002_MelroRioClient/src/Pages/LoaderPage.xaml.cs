@@ -33,5 +33,6 @@ public partial class LoaderPage : ContentPage
         // Pops every page above the root. InsertPageBefore must run first, so the new page is the
         // root and this loader is removed, leaving no way back.
         await Navigation.PopToRootAsync();
+        await AppController.ApplicationInitialized(AppController.DeviceId != Guid.Empty);
     }
 }
