@@ -133,7 +133,7 @@ public sealed partial class Phone
     Task<bool> ShowAlert(Page page, AlertArguments args)
     {
         var answer = new TaskCompletionSource<bool>();
-        _alerts.Add((args, answer));
+        Run(() => _alerts.Add((args, answer)));
         return answer.Task;
     }
 

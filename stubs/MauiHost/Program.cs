@@ -10,7 +10,9 @@ var watch = new Thread(() =>
     string last = null;
     while (true)
     {
-        string screen = phone.Screen;
+        string screen;
+        try { screen = phone.Screen; }
+        catch (InvalidOperationException) { return; }
         // A screen that stayed the same for one look is printed, so passing states of one step are not.
         if (screen == last && screen != shown) { Print(screen); }
         last = screen;

@@ -3,7 +3,6 @@
 using System.Globalization;
 using System.Net;
 using System.Reflection;
-using System.Text;
 using System.Text.RegularExpressions;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
@@ -176,7 +175,7 @@ public sealed partial class Phone
                     return;
                 case Picker p:
                     spots.Add(new Spot([p.Title, label], p, Field: p));
-                    Add($"picker ({p.Title}): {p.SelectedItem}", p);
+                    Add($"picker ({p.Title}): {(p.SelectedIndex >= 0 ? p.Items[p.SelectedIndex] : "")}", p);
                     return;
                 case DatePicker d:
                     spots.Add(new Spot([label, "date"], d, Field: d));
@@ -226,7 +225,25 @@ public sealed partial class Phone
                     && AbsoluteLayout.GetLayoutBounds(v) == new Rect(0, 0, 1, 1) && AbsoluteLayout.GetLayoutFlags(v) == AbsoluteLayoutFlags.All);
                 children = children.Skip(Math.Max(cover, 0)).ToList();
             }
-            foreach (Element child in children) { Walk(child); }
+            // Side-by-side children (a row of a grid, a horizontal stack) share a line when each shows one.
+            bool sideBySide = element is HorizontalStackLayout || element is Grid && children.OfType<BindableObject>().Select(Grid.GetColumn).Distinct().Count() > 1;
+            foreach (var row in children.GroupBy(c => sideBySide && element is Grid ? Grid.GetRow(c) : 0).OrderBy(r => r.Key))
+            {
+                int first = lines.Count;
+                bool flat = sideBySide;
+                foreach (Element child in row.OrderBy(c => element is Grid ? Grid.GetColumn(c) : 0))
+                {
+                    int before = lines.Count;
+                    Walk(child);
+                    flat &= lines.Count - before <= 1;
+                }
+                if (flat && lines.Count - first > 1)
+                {
+                    string joined = string.Join("  ", lines.Skip(first));
+                    lines.RemoveRange(first, lines.Count - first);
+                    lines.Add(joined);
+                }
+            }
         }
     }
 
