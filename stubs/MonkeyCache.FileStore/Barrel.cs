@@ -34,13 +34,15 @@ namespace MonkeyCache.FileStore
             {
                 lock (currentSync)
                 {
-                    if (current == null)
+                    if (string.IsNullOrEmpty(ApplicationId))
                     {
-                        if (string.IsNullOrEmpty(ApplicationId))
-                        {
-                            throw new InvalidOperationException("Barrel.ApplicationId must be set before Barrel.Current is used.");
-                        }
-                        current = new Barrel(Path.Combine(BaseCacheDir, ApplicationId));
+                        throw new InvalidOperationException("Barrel.ApplicationId must be set before Barrel.Current is used.");
+                    }
+                    // The store follows its folder: a host that moves BaseCacheDir gets that folder's store.
+                    string folder = Path.Combine(BaseCacheDir, ApplicationId);
+                    if (current == null || current.folder != folder)
+                    {
+                        current = new Barrel(folder);
                     }
                     return current;
                 }

@@ -7,13 +7,25 @@ namespace Plugin.FirebasePushNotifications
 {
     public static class CrossFirebasePushNotification
     {
-        static readonly Lazy<FirebasePushNotification> current = new(() => new FirebasePushNotification(Options.AutoInitEnabled));
+        static readonly object currentSync = new();
+        static FirebasePushNotification current;
+        static FirebasePushNotificationOptions options = new();
 
-        internal static FirebasePushNotificationOptions Options { get; set; } = new();
+        /// <summary>
+        /// Set when the app starts (UseFirebasePushNotifications): the app gets a new push client.
+        /// </summary>
+        internal static FirebasePushNotificationOptions Options
+        {
+            get => options;
+            set { lock (currentSync) { options = value; current = null; } }
+        }
 
         public static bool IsSupported => true;
 
-        public static FirebasePushNotification Current => current.Value;
+        public static FirebasePushNotification Current
+        {
+            get { lock (currentSync) { return current ??= new FirebasePushNotification(options.AutoInitEnabled); } }
+        }
     }
 
     public class FirebasePushNotification
