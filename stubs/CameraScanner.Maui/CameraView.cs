@@ -1,6 +1,6 @@
 // Stand-in for the CameraScanner.Maui package: a camera barcode-scanner view. No camera exists here, so
-// it never detects on its own; ReportDetection is how a device hands it a code it saw.
-using System.Windows.Input;
+// it never detects on its own; ReportDetection is how a device hands it a code it saw. Member names are
+// those of the package's public API, so the same page builds against the real package on Android.
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Hosting;
 
@@ -13,15 +13,25 @@ namespace CameraScanner.Maui
         Code128 = 2,
     }
 
+    public class BarcodeResult
+    {
+        public string DisplayValue { get; set; }
+
+        public BarcodeFormats BarcodeFormat { get; set; }
+    }
+
+    public class OnDetectionFinishedEventArg : EventArgs
+    {
+        public BarcodeResult[] BarcodeResults { get; set; } = [];
+    }
+
     public class CameraView : View
     {
         public static readonly BindableProperty BarcodeFormatsProperty = BindableProperty.Create(nameof(BarcodeFormats), typeof(BarcodeFormats), typeof(CameraView), BarcodeFormats.Code128);
 
         public static readonly BindableProperty CameraEnabledProperty = BindableProperty.Create(nameof(CameraEnabled), typeof(bool), typeof(CameraView), true);
 
-        public static readonly BindableProperty BarcodeDetectionEnabledProperty = BindableProperty.Create(nameof(BarcodeDetectionEnabled), typeof(bool), typeof(CameraView), true);
-
-        public static readonly BindableProperty BarcodeDetectedCommandProperty = BindableProperty.Create(nameof(BarcodeDetectedCommand), typeof(ICommand), typeof(CameraView));
+        public static readonly BindableProperty PauseScanningProperty = BindableProperty.Create(nameof(PauseScanning), typeof(bool), typeof(CameraView), false);
 
         /// <summary>
         /// Only codes of these formats are reported.
@@ -38,32 +48,25 @@ namespace CameraScanner.Maui
             set => SetValue(CameraEnabledProperty, value);
         }
 
-        public bool BarcodeDetectionEnabled
+        public bool PauseScanning
         {
-            get => (bool)GetValue(BarcodeDetectionEnabledProperty);
-            set => SetValue(BarcodeDetectionEnabledProperty, value);
+            get => (bool)GetValue(PauseScanningProperty);
+            set => SetValue(PauseScanningProperty, value);
         }
 
-        /// <summary>
-        /// Executed with the detected text as parameter.
-        /// </summary>
-        public ICommand BarcodeDetectedCommand
-        {
-            get => (ICommand)GetValue(BarcodeDetectedCommandProperty);
-            set => SetValue(BarcodeDetectedCommandProperty, value);
-        }
+        public event EventHandler<OnDetectionFinishedEventArg> OnDetectionFinished;
 
         /// <summary>
-        /// A code the camera saw; reported while the camera and detection are on and the format is
-        /// one of BarcodeFormats.
+        /// A code the camera saw; reported while the camera is on, scanning is not paused and the format
+        /// is one of BarcodeFormats.
         /// </summary>
         public void ReportDetection(string text, BarcodeFormats format)
         {
-            if (!CameraEnabled || !BarcodeDetectionEnabled || (BarcodeFormats & format) == 0) { return; }
-            if (BarcodeDetectedCommand?.CanExecute(text) == true)
+            if (!CameraEnabled || PauseScanning || (BarcodeFormats & format) == 0) { return; }
+            OnDetectionFinished?.Invoke(this, new OnDetectionFinishedEventArg
             {
-                BarcodeDetectedCommand.Execute(text);
-            }
+                BarcodeResults = [new BarcodeResult { DisplayValue = text, BarcodeFormat = format }]
+            });
         }
     }
 
