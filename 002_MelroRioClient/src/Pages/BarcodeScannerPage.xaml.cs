@@ -1,3 +1,4 @@
+using CameraScanner.Maui;
 using Microsoft.Maui.Controls.Xaml;
 
 namespace MelroRio.Client.Pages;
@@ -16,11 +17,19 @@ public partial class BarcodeScannerPage : ContentPage
     public BarcodeScannerPage()
     {
         InitializeComponent();
-        Scanner.BarcodeDetectedCommand = new Command<string>(async text =>
+        Scanner.OnDetectionFinished += Scanner_OnDetectionFinished;
+    }
+
+    private void Scanner_OnDetectionFinished(object sender, OnDetectionFinishedEventArg e)
+    {
+        string? text = e.BarcodeResults.FirstOrDefault()?.DisplayValue;
+        if (string.IsNullOrWhiteSpace(text)) { return; }
+        // The camera reports off the main thread and keeps reporting while the page closes: only the
+        // first code counts.
+        Dispatcher.Dispatch(async () =>
         {
-            // Only the first detection counts; the camera keeps reporting while the page closes.
-            Scanner.BarcodeDetectionEnabled = false;
-            _scannedCode.TrySetResult(text);
+            if (!_scannedCode.TrySetResult(text)) { return; }
+            Scanner.PauseScanning = true;
             await Navigation.PopAsync();
         });
     }

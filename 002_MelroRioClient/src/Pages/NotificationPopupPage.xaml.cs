@@ -291,10 +291,9 @@ namespace MelroRio.Client.Pages
 
                     // Caps the width at the container's usable width and never scales the image
                     // up. The height keeps the original aspect ratio. For example, a 1200x800
-                    // image in a 300-wide container gets a width of 300 and, at that rendered
-                    // width, a height of 200.
+                    // image in a 300-wide container gets a width of 300 and a height of 200.
                     ImgObject.WidthRequest = Math.Min(_imgInfo.OriginalWidth, _lastFrmContainerWidth);
-                    ImgObject.HeightRequest = ImgObject.Width * (_imgInfo.OriginalHeight / (double)_imgInfo.OriginalWidth);
+                    ImgObject.HeightRequest = ImgObject.WidthRequest * (_imgInfo.OriginalHeight / (double)_imgInfo.OriginalWidth);
                     OnPropertyChanged(nameof(IsNotificationContentVisible));
                 });
             }
