@@ -1,3 +1,6 @@
+using MelroRio.Client.Models;
+using MelroRio.Client.Pages.Main;
+
 namespace MelroRio.Client.Pages;
 
 ///
@@ -22,6 +25,12 @@ public partial class MainPage : TabbedPage
 
 	private async void MainPage_Loaded(object sender, EventArgs e)
 	{
+		// First load only: the Overview loads the base data while the other tabs stay disabled.
+		if (AppController.DataLoaded) return;
+		var overview = Children.OfType<OverviewTabPage>().First();
+		AppController.SetMainPageInteraction(false, overview);
+		await ((OverviewTabPageModel)overview.BindingContext).LoadData(true, true);
+		AppController.SetMainPageInteraction(true, overview);
 	}
 
 	protected override bool OnBackButtonPressed()

@@ -95,7 +95,7 @@ namespace MelroRio.Client.Pages.Main {
                 };
                 Grid.SetColumn(dateToLabel, 1);
                 Grid.SetRow(dateToLabel, 3);
-                dateToLabel.SetBinding(Label.TextProperty, new Binding("DateTo", stringFormat: global::MelroRio.Client.Resources.Localization.Strings.Format_DateTime_OnlyUntilDateAndTime));
+                dateToLabel.SetBinding(Label.TextProperty, new Binding("DateTo", stringFormat: string.Format(global::MelroRio.Client.Resources.Localization.Strings.Format_DateTime_OnlyUntilDateAndTime, global::MelroRio.Client.Resources.Localization.Strings.DateUntil, "{0}")));
                 dateToLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("DateTo", converter: FindResource("cnvIsObjNotNull") as IValueConverter));
                 dateToLabel.Style = FindResource("SectionLabel") as Style;
                 dateToLabel.SetAppTheme<object>(Label.TextColorProperty, FindResource("YellowGrad4"), FindResource("YellowGrad1"));

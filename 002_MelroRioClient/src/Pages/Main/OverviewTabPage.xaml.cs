@@ -47,6 +47,7 @@ public partial class OverviewTabPage : CustomContentPage
         sections.Children.Add(CreateLoyaltyProgramSection());
         sections.Children.Add(CreateRecommendAFriendSection());
         sections.Children.Add(CreateQuestionnairesSection());
+        sections.Children.Add(CreateNewsSection());
 
         refreshView.Content = new ScrollView { Content = sections };
         MainContent = refreshView;
@@ -343,6 +344,47 @@ public partial class OverviewTabPage : CustomContentPage
         });
 
         return section;
+    }
+
+    private object CreateQuestionnaireItem() => new eg().LoadDataTemplate();
+
+    private object CreateQuestionnairesEmptyView() => new Label
+    {
+        Margin = new Thickness(15),
+        Text = Strings.OverviewTabPage_Questionnaires_EmptyText
+    };
+
+    private View CreateNewsSection()
+    {
+        var section = new VerticalStackLayout();
+        section.Children.Add(new Label
+        {
+            Style = (Style)GetStaticResource("TitleLabel"),
+            Text = Strings.OverviewTabPage_NewsSectionTitle
+        });
+
+        // Each banner shows its image; a tap runs its BannerCommand, which opens the link.
+        var bannersLayout = new VerticalStackLayout { Spacing = 15 };
+        bannersLayout.SetBinding(BindableLayout.ItemsSourceProperty, new Binding("NewsBanners"));
+        BindableLayout.SetItemTemplate(bannersLayout, new DataTemplate(() =>
+        {
+            var banner = new ContentView();
+            banner.SetBinding(ContentView.ContentProperty, new Binding("BannerImage"));
+            var tap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
+            tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BannerCommand"));
+            banner.GestureRecognizers.Add(tap);
+            return banner;
+        }));
+        section.Children.Add(bannersLayout);
+
+        return section;
+    }
+
+    protected override void OnAppearing()
+    {
+        base.OnAppearing();
+        // Shows what other pages wrote to the cache meanwhile (reservation, questionnaires, points).
+        (BindingContext as OverviewTabPageModel)?.Refresh();
     }
 
     private static void AddToGrid(Grid grid, View view, int column, int row, int columnSpan = 1)
