@@ -368,11 +368,9 @@ public partial class OverviewTabPage : CustomContentPage
         bannersLayout.SetBinding(BindableLayout.ItemsSourceProperty, new Binding("NewsBanners"));
         BindableLayout.SetItemTemplate(bannersLayout, new DataTemplate(() =>
         {
-            var banner = new ContentView();
-            banner.SetBinding(ContentView.ContentProperty, new Binding("BannerImage"));
-            var tap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
-            tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BannerCommand"));
-            banner.GestureRecognizers.Add(tap);
+            var banner = new ImageButton();
+            banner.SetBinding(ImageButton.SourceProperty, new Binding("BannerImage.Source"));
+            banner.SetBinding(ImageButton.CommandProperty, new Binding("BannerCommand"));
             return banner;
         }));
         section.Children.Add(bannersLayout);
