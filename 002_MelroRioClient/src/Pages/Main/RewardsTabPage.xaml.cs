@@ -14,15 +14,16 @@ namespace MelroRio.Client.Pages.Main
 			BindingContext = viewModel;
 		}
 
-		protected override async void OnAppearing()
+		protected override void OnAppearing()
 		{
 			base.OnAppearing();
-			// The history is loaded the first time the tab shows; later the totals follow the cache.
+			// The totals follow the cache; the history is loaded the first time the tab shows. The load
+			// starts as a pull does: the refresh view runs RefreshCommand once when it turns refreshing,
+			// also when LoadData sets IsBusyBackground, so a direct call would load twice.
 			var model = (RewardsTabPageModel)BindingContext;
+			model.Refresh();
 			if (model.LastUpdate == DateTime.MinValue)
-				await model.LoadData();
-			else
-				model.Refresh();
+				((RefreshView)MainContent).IsRefreshing = true;
 		}
 
 		internal sealed class TransactionItemTemplateLoader

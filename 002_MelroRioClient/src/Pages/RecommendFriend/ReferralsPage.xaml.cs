@@ -16,11 +16,13 @@ public partial class ReferralsPage : CustomContentPage
         Loaded += ReferralsPage_Loaded;
     }
 
-    private async void ReferralsPage_Loaded(object sender, EventArgs e)
+    private void ReferralsPage_Loaded(object sender, EventArgs e)
     {
-        // The referrals are loaded once, when the page first opens.
+        // The referrals are loaded once, when the page first opens, as a pull loads them: the refresh
+        // view runs RefreshCommand (LoadData) when it turns refreshing, also when LoadData sets
+        // IsBusyBackground, so a direct call would load twice.
         Loaded -= ReferralsPage_Loaded;
-        await _model.LoadData();
+        refreshView.IsRefreshing = true;
     }
 
     protected override void OnAppearing()
