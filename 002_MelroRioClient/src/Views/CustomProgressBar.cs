@@ -25,7 +25,7 @@ namespace MelroRio.Client.Views
             progressBar.CancelAnimations();
 
             // Rising and falling values use different easings. Both take 1250 ms.
-            if (progressBar.Progress < progress)
+            if (((ProgressBar)progressBar).Progress < progress)
             {
                 await progressBar.ProgressTo(progress, 1250, Easing.BounceIn);
             }
