@@ -6,7 +6,6 @@ namespace MelroRio.Client.Models
 }
 namespace MelroRio.Client.Pages.Main
 {
-    public partial class ProfileTabPage : MelroRio.Client.Views.CustomContentPage { }
     public partial class RewardsTabPage
     {
         public RewardsTabPage() { InitializeComponent(); }
@@ -510,17 +509,6 @@ namespace MelroRio.Client.Pages.Main
         private object CreateQuestionnaireItem() => new eg().LoadDataTemplate();
         private object CreateQuestionnairesEmptyView() => new Label();
     }
-}
-namespace MelroRio.Client.Pages.Profile
-{
-    public class DonorIdPage : ContentPage { }
-    public class PersonalDataPage : ContentPage { }
-    public class VisitsPage : ContentPage { }
-}
-namespace MelroRio.Client.Pages.Reservation
-{
-    public class ReservationPage : ContentPage { public ReservationPage(long? id) { } }
-    public class ReservationPage_2 : ContentPage { public ReservationPage_2(MelroRio.Client.Models.ReservationPageModel model) { } }
 }
 namespace MelroRio.Client.Pages.RecommendFriend
 {

@@ -42,6 +42,22 @@ namespace MelroRio.Client.Models
 
         public PersonalDataPageModel()
         {
+            // The alert button shows the notice asking the donor to correct wrong contact data.
+            this.WarnAboutChangesCommand = new XamlCommand(
+                async () =>
+                {
+                    await AppController.DisplayAlert(
+                        Resources.Localization.Strings.Warning_GenericTitle,
+                        Resources.Localization.Strings.PersonalDataPage_DataNotice,
+                        Resources.Localization.Strings.Error_OkButtonTitle
+                    );
+                },
+                () =>
+                {
+                    return this.IsInteractive;
+                }
+            );
+
             // With no cached donor data every field stays unset, so each text property shows the
             // not-available text and the photo falls back to the placeholder image.
             var donorData = AppController.AppCache.DonorData;

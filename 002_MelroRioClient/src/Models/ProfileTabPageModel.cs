@@ -133,9 +133,9 @@ namespace MelroRio.Client.Models
                 },
                 () =>
                 {
-                    // Enabled only while a link with this id is in the cached links; this check
-                    // assumes AppCache and its Links are not null.
-                    return this.IsInteractive && AppController.AppCache.Links.Exists(l => l.LinkId == "DrabeVo_Gdpr");
+                    // Enabled only while a link with this id is in the cached links; after a
+                    // log-off there is no cache.
+                    return this.IsInteractive && AppController.AppCache?.Links.Exists(l => l.LinkId == "DrabeVo_Gdpr") == true;
                 }
             );
 
@@ -146,8 +146,6 @@ namespace MelroRio.Client.Models
 
                     try
                     {
-                        // The optional AppCache access here does not cover the can-execute check
-                        // below, which reads AppCache.Links directly.
                         await AppController.OpenUri(AppController.AppCache?.Links.FirstOrDefault(l => l.LinkId == "DrabeVo_Faq")?.LinkUrl, true);
                     }
                     catch (Exception e)
@@ -167,7 +165,7 @@ namespace MelroRio.Client.Models
                 },
                 () =>
                 {
-                    return this.IsInteractive && AppController.AppCache.Links.Exists(l => l.LinkId == "DrabeVo_Faq");
+                    return this.IsInteractive && AppController.AppCache?.Links.Exists(l => l.LinkId == "DrabeVo_Faq") == true;
                 }
             );
 

@@ -349,15 +349,19 @@ namespace MelroRio.Client.Models
             {
                 try
                 {
-                    // Cancel current reservation
-                    Server.CancelReservationReq cancelReq = new Server.CancelReservationReq
+                    // Cancel current reservation (only once: after a failed create a retry only creates)
+                    if (ReservationId.HasValue)
                     {
-                        DonorId = AppController.AppCache.DonorData!.Id,
-                        MobileUserId = AppController.AppCache.DonorData.MobileUserId,
-                        ReservationId = ReservationId!.Value
-                    };
-                    Server.NextReservationRes cancelResponse = await Helpers.Utils.GetApiClient(30).CancelReservationAsync(Helpers.Utils.FillGenericRequestFields(cancelReq));
-                    AppController.AppCache.WriteCache(cancelResponse);
+                        Server.CancelReservationReq cancelReq = new Server.CancelReservationReq
+                        {
+                            DonorId = AppController.AppCache.DonorData!.Id,
+                            MobileUserId = AppController.AppCache.DonorData.MobileUserId,
+                            ReservationId = ReservationId!.Value
+                        };
+                        Server.NextReservationRes cancelResponse = await Helpers.Utils.GetApiClient(30).CancelReservationAsync(Helpers.Utils.FillGenericRequestFields(cancelReq));
+                        AppController.AppCache.WriteCache(cancelResponse);
+                        ReservationId = null;
+                    }
 
                     // Create new reservation
                     Server.CreateReservationReq createReq = new Server.CreateReservationReq
@@ -417,11 +421,14 @@ namespace MelroRio.Client.Models
             {
                 try
                 {
+                    // The calendar's days are the centre's days, so the range is taken in its time zone
+                    if (!TimeZoneInfo.TryFindSystemTimeZoneById(SelectedCenter!.TimeZoneId ?? "", out TimeZoneInfo tz))
+                        tz = TimeZoneInfo.Local;
                     Server.ReservationSlotsReq req = new Server.ReservationSlotsReq
                     {
                         DonorCenterId = SelectedCenter!.Id,
-                        DateFrom = dr.DateFrom.ToUniversalTime(),
-                        DateTo = dr.DateTo.ToUniversalTime()
+                        DateFrom = TimeZoneInfo.ConvertTimeToUtc(dr.DateFrom, tz),
+                        DateTo = TimeZoneInfo.ConvertTimeToUtc(dr.DateTo, tz)
                     };
 
                     Server.ReservationSlotsRes response = await Helpers.Utils.GetApiClient(30).ReservationSlotsAsync(Helpers.Utils.FillGenericRequestFields(req));

@@ -26,15 +26,15 @@ namespace MelroRio.Client.Models.Items
             {
                 if (TimeFrom.HasValue && TimeTo.HasValue)
                 {
-                    return string.Format(Strings.Format_DateTime_HoursAndMinutes, TimeFrom.Value.ToShortTimeString());
+                    return string.Format(Strings.Format_DateTime_HoursAndMinutes, TimeFrom.Value);
                 }
                 if (TimeFrom.HasValue && !TimeTo.HasValue)
                 {
-                    return string.Format("{0} " + Strings.Format_DateTime_HoursAndMinutes.Replace("{0:", "{1:"), Strings.DateSince, TimeFrom.Value.ToShortTimeString());
+                    return string.Format("{0} " + Strings.Format_DateTime_HoursAndMinutes.Replace("{0:", "{1:"), Strings.DateSince, TimeFrom.Value);
                 }
                 if (!TimeFrom.HasValue && TimeTo.HasValue)
                 {
-                    return string.Format("{0} " + Strings.Format_DateTime_HoursAndMinutes.Replace("{0:", "{1:"), Strings.DateUntil, TimeTo.Value.ToShortTimeString());
+                    return string.Format("{0} " + Strings.Format_DateTime_HoursAndMinutes.Replace("{0:", "{1:"), Strings.DateUntil, TimeTo.Value);
                 }
 
                 return Strings.DateUnavailable;
