@@ -57,7 +57,7 @@ public class ProfileTests : AppTest
         string screen = Phone.WaitFor(Strings.DonorIdPage_Notice);
         Assert.Contains("== < Donor ID ==\n1\n", screen);
 
-        var matrix = Phone.Run(() => ((DonorIdPage)Application.Current.Windows[0].Navigation.NavigationStack[^1]).FindByName<BarcodeGeneratorView>("DonorBarcode").Matrix);
+        var matrix = Phone.Run(() => ((DonorIdPage)((NavigationPage)Application.Current.Windows[0].Page).CurrentPage).FindByName<BarcodeGeneratorView>("DonorBarcode").Matrix);
         Assert.Equal("1", new Code128Reader().decodeRow(0, matrix.getRow(0, null), null).Text);
     }
 

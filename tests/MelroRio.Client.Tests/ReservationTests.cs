@@ -32,6 +32,13 @@ public class ReservationTests : AppTest
         return month;
     }
 
+    /// <summary>Taps text once the screen shows it (the overview shows its buttons once loaded).</summary>
+    void TapShown(string text)
+    {
+        Phone.WaitFor(text);
+        Phone.Tap(text);
+    }
+
     static DateTime First(DateTime month, DayOfWeek day) => Enumerable.Range(0, 7).Select(i => month.AddDays(i)).First(d => d.DayOfWeek == day);
 
     static bool Weekday(DateTime day) => day.DayOfWeek is not (DayOfWeek.Saturday or DayOfWeek.Sunday);
@@ -40,8 +47,7 @@ public class ReservationTests : AppTest
     void Book(DateTime day, string time)
     {
         Phone.Tap(day.Day.ToString());
-        Phone.WaitFor(time);
-        Phone.Tap(time);
+        TapShown(time);
         Phone.Tap("Confirm reservation");
     }
 
@@ -67,7 +73,7 @@ public class ReservationTests : AppTest
     public void Book_a_slot_at_the_default_centre()
     {
         LogIn(Pedro, PedroPassword);
-        Phone.Tap("Make your donation reservation now!");
+        TapShown("Make your donation reservation now!");
         // Pedro's default centre is preselected: confirming needs no choice.
         Phone.Tap("Confirm donation center");
         Phone.WaitFor("Lisboa – Saldanha");
@@ -84,7 +90,7 @@ public class ReservationTests : AppTest
     public void Month_navigation_loads_each_months_slots_but_not_past_months()
     {
         LogIn(Pedro, PedroPassword);
-        Phone.Tap("Make your donation reservation now!");
+        TapShown("Make your donation reservation now!");
         Phone.Tap("Lisboa – Saldanha");
         Phone.Tap("Confirm donation center");
         DateTime now = new(DateTime.Now.Year, DateTime.Now.Month, 1);
@@ -105,7 +111,7 @@ public class ReservationTests : AppTest
     public void Reschedule_cancels_the_old_reservation_and_books_the_new_one()
     {
         LogIn();
-        Phone.Tap("Reschedule");
+        TapShown("Reschedule");
         Phone.Tap("Confirm donation center");
         Phone.WaitFor("Praha – Vinohrady");
         DateTime day = First(NextMonth(), DayOfWeek.Tuesday);
@@ -123,7 +129,7 @@ public class ReservationTests : AppTest
         long centre, string timeZone, string taken, string chosen)
     {
         LogIn(donor, password);
-        Phone.Tap(start);
+        TapShown(start);
         Phone.Tap("Confirm donation center");
         DateTime day = First(NextMonth(), DayOfWeek.Wednesday);
         TakeSlot(other, otherPassword, centre, timeZone, day.AddHours(8));
@@ -151,7 +157,7 @@ public class ReservationTests : AppTest
             Environment.SetEnvironmentVariable("TZ", phoneTimeZone);
             TimeZoneInfo.ClearCachedData();
             LogIn(Pedro, PedroPassword);
-            Phone.Tap("Make your donation reservation now!");
+            TapShown("Make your donation reservation now!");
             Phone.Tap(centre);
             Phone.Tap("Confirm donation center");
             DateTime month = NextMonth(m => Weekday(firstDay ? m : m.AddMonths(1).AddDays(-1)));
