@@ -12,7 +12,8 @@ public class ProfileTests : AppTest
     {
         LogIn();
         Phone.Tab("Profile");
-        Phone.WaitFor("My Profile");
+        // The tab is enabled once the overview has loaded the data.
+        Phone.WaitFor("[Log off]\n");
     }
 
     [Fact]
