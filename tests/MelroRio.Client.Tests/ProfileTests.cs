@@ -39,7 +39,7 @@ public class ProfileTests : AppTest
     }
 
     [Fact]
-    public void Faq_and_regulatory_entries_are_disabled_without_their_links()
+    public void Faq_and_regulatory_entries_follow_the_cached_links()
     {
         OpenProfile();
         Phone.Run(() => AppController.AppCache.Links.Clear());
@@ -48,6 +48,13 @@ public class ProfileTests : AppTest
         string screen = Phone.WaitFor("My Profile");
         Assert.Contains("[Frequently asked questions] (disabled)", screen);
         Assert.Contains("[Regulatory Information] (disabled)", screen);
+
+        // A refresh of the overview brings the links back.
+        Phone.Tab("Home");
+        Phone.Refresh();
+        Phone.WaitFor(s => !s.Contains("(refreshing)"));
+        Phone.Tab("Profile");
+        Assert.DoesNotContain("(disabled)", Phone.WaitFor("My Profile"));
     }
 
     [Fact]
