@@ -558,7 +558,7 @@ namespace MelroRio.Client.Models
 
                         // A default value only fills an empty answer. An existing or saved value
                         // is never overwritten by a Default rule.
-                        p.Value = string.IsNullOrWhiteSpace(p.Value) ? r.Value : p.Value;
+                        p.Value = string.IsNullOrWhiteSpace(p.ValueNoNotification) ? r.Value : p.Value;
                     }
                     else if (r.ActionType == RuleActionType.Style)
                     {
