@@ -129,6 +129,7 @@ public partial class QuestionnairePage : CustomContentPage
 		var input = new Editor { AutoSize = EditorAutoSizeOption.TextChanges };
 		input.SetBinding(Editor.PlaceholderProperty, "Placeholder");
 		input.SetBinding(Editor.TextProperty, "ValueObject", BindingMode.TwoWay);
+		input.TextChanged += Input_TextChanged;
 		input.Completed += Input_ValueFinished;
 		input.Unfocused += Input_ValueFinished;
 		return CreateInputPart(input);
@@ -151,17 +152,30 @@ public partial class QuestionnairePage : CustomContentPage
 	}
 
 	/// <summary>
-	/// Text is taken into the value as it is typed; the part's ValueUpdated runs only when the
-	/// typing is done (return key or focus lost), since it trims and re-shows the value.
+	/// Text is taken into the value as it is typed; the part's ValueUpdated runs when the typing is
+	/// done (return key or focus lost), since it trims and re-shows the value.
 	/// </summary>
 	private Entry CreateEntry(Keyboard keyboard)
 	{
 		var input = new Entry { Keyboard = keyboard };
 		input.SetBinding(Entry.PlaceholderProperty, "Placeholder");
 		input.SetBinding(Entry.TextProperty, "ValueObject", BindingMode.TwoWay);
+		input.TextChanged += Input_TextChanged;
 		input.Completed += Input_ValueFinished;
 		input.Unfocused += Input_ValueFinished;
 		return input;
+	}
+
+	/// <summary>
+	/// A text changed while the input has no focus (a rule set it) is finished at once, so the
+	/// rules that read it run again too.
+	/// </summary>
+	private static void Input_TextChanged(object sender, TextChangedEventArgs e)
+	{
+		if (!((VisualElement)sender).IsFocused)
+		{
+			Input_ValueFinished(sender, e);
+		}
 	}
 
 	private static void Input_ValueFinished(object sender, EventArgs e)
