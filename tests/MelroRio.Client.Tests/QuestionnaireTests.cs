@@ -95,17 +95,18 @@ public class QuestionnaireTests : AppTest
         Phone.Pick("Time of your last meal", "07:30");
         Phone.Pick("Have you taken any medication in the last 7 days?", "on");
         Phone.Type("Name of the medication *", "Ibuprofen");
+        Phone.Pick("Reason", "Pain");
 
         Phone.Tap("Save");
         WaitForServer(() => Server.SavedValue(Donor, 1, 6) == "45");
-        Assert.Equal(("2026-10-01", "07:30:00", "True", "Ibuprofen"), (Server.SavedValue(Donor, 1, 9), Server.SavedValue(Donor, 1, 10),
-            Server.SavedValue(Donor, 1, 13), Server.SavedValue(Donor, 1, 16)));
+        Assert.Equal(("2026-10-01", "07:30:00", "True", "Ibuprofen", "2"), (Server.SavedValue(Donor, 1, 9), Server.SavedValue(Donor, 1, 10),
+            Server.SavedValue(Donor, 1, 13), Server.SavedValue(Donor, 1, 16), Server.SavedValue(Donor, 1, 17)));
         Assert.Contains("Donors must weigh at least 50 kg.", Phone.WaitFor("Before your donation"));
 
         Phone.Back();
         Phone.Tap("Health questionnaire");
         string screen = Phone.WaitFor("entry (kg): 45");
-        foreach (string shown in new[] { "date: 2026-10-01", "time: 07:30", "switch: on", "entry (e.g. ibuprofen): Ibuprofen" })
+        foreach (string shown in new[] { "date: 2026-10-01", "time: 07:30", "switch: on", "entry (e.g. ibuprofen): Ibuprofen", "picker (Choose a reason): Pain" })
         {
             Assert.Contains(shown, screen);
         }
