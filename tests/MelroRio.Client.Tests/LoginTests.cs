@@ -54,7 +54,7 @@ public class LoginTests : AppTest
         Phone.WaitFor("Remaining attempts  2");
 
         Phone.Tap("Send again");
-        Phone.WaitFor(_ => Server.LastCode(Donor) != code, what: "a new code");
+        Phone.WaitFor(s => Server.LastCode(Donor) != code && !s.Contains("Please wait..."), what: "a new code");
         Phone.Type(CodeField, Server.LastCode(Donor));
         Phone.Tap("Verify");
         Phone.WaitFor("Home");
