@@ -119,4 +119,35 @@ public class LoginTests : AppTest
         Assert.Equal("123456789", scanner.ScannedCode.Result);
         Phone.WaitFor(_ => Pages().SequenceEqual(["LoginPage"]), what: "the scanner to close");
     }
+
+    [Fact]
+    public void Log_off_from_the_profile_tab_after_confirming()
+    {
+        LogIn();
+        Phone.Tab("Profile");
+        Phone.WaitFor("[Log off]\n");
+        Phone.Tap("Log off");
+        Phone.WaitFor("Do I want to log off?");
+        Phone.Answer("No");
+        Phone.Tap("Log off");
+        Phone.WaitFor("Do I want to log off?");
+        Assert.Equal(1, Server.DeviceCount(Donor));
+        Phone.Answer("Yes");
+        Phone.WaitFor("Log In");
+        Assert.Equal(["LoginPage"], Pages());
+        Assert.Equal(0, Server.DeviceCount(Donor));
+        StartPhone().WaitFor("Log In");
+        Assert.Equal(["LoginPage"], Pages());
+    }
+
+    [Fact]
+    public void A_device_removed_on_the_server_is_logged_off_with_the_reason()
+    {
+        LogIn();
+        Server.RemoveDevices(Donor);
+        StartPhone().WaitFor("If you wish to manually register, please sign off and sign in again");
+        Phone.Answer("Ok");
+        Phone.WaitFor("Log In");
+        Assert.Equal(["LoginPage"], Pages());
+    }
 }

@@ -108,6 +108,22 @@ public class PushTests : AppTest
     }
 
     [Fact]
+    public void Log_off_drops_the_reports_still_queued()
+    {
+        LogIn();
+        Phone.Network(false);
+        Notify(false, "google.message_id=m1", "title=One");
+        Phone.WaitFor("One");
+        // Removed on the server, the device's reports are refused and its start ends in a log-off.
+        Server.RemoveDevices(Donor);
+        StartPhone().WaitFor("sign off and sign in again");
+        Phone.Answer("Ok");
+        Phone.WaitFor("Log In");
+        string queue = Directory.EnumerateFiles(DataDir, "PushNotification_DeliveryReports*", SearchOption.AllDirectories).Single();
+        Phone.WaitFor(_ => File.ReadAllText(queue).Contains("\"Data\":[]"), what: "an empty queue");
+    }
+
+    [Fact]
     public void A_value_in_the_legacy_store_moves_to_secure_storage_on_first_read()
     {
         LogIn();
