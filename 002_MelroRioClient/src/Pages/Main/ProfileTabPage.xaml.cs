@@ -10,11 +10,6 @@ public partial class ProfileTabPage : CustomContentPage
 {
     private readonly ProfileTabPageModel _model;
 
-    public ProfileTabPage()
-        : this(new ProfileTabPageModel())
-    {
-    }
-
     public ProfileTabPage(ProfileTabPageModel model)
     {
         InitializeComponent();
