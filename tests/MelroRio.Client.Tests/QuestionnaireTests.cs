@@ -101,7 +101,7 @@ public class QuestionnaireTests : AppTest
         WaitForServer(() => Server.SavedValue(Donor, 1, 6) == "45");
         Assert.Equal(("2026-10-01", "07:30:00", "True", "Ibuprofen", "2"), (Server.SavedValue(Donor, 1, 9), Server.SavedValue(Donor, 1, 10),
             Server.SavedValue(Donor, 1, 13), Server.SavedValue(Donor, 1, 16), Server.SavedValue(Donor, 1, 17)));
-        Assert.Contains("Donors must weigh at least 50 kg.", Phone.WaitFor("Before your donation"));
+        Assert.Contains("Donors must weigh at least 50 kg.", Phone.WaitFor("[Save] [Clear] [Submit]"));
 
         Phone.Back();
         Phone.Tap("Health questionnaire");
@@ -119,6 +119,7 @@ public class QuestionnaireTests : AppTest
         Phone.Type(Rating, "4");
         Phone.Tap("Save");
         WaitForServer(() => Server.SavedValue(Donor, 2, 202) == "4");
+        Phone.WaitFor("[Save] [Clear] [Submit]");
 
         Phone.Tap("Clear");
         Phone.WaitFor(Strings.QuestionnairePage_ClearQuestionnaireQuestion);
