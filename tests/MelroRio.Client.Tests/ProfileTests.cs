@@ -58,15 +58,15 @@ public class ProfileTests : AppTest
     }
 
     [Fact]
-    public void Donor_id_shows_the_donors_id_as_a_code128_barcode()
+    public void Donor_id_shows_the_donor_number_as_a_code128_barcode()
     {
         OpenProfile();
         Phone.Tap("My Donor ID");
         string screen = Phone.WaitFor(Strings.DonorIdPage_Notice);
-        Assert.Contains("== < Donor ID ==\n1\n", screen);
+        Assert.Contains($"== < Donor ID ==\n{Donor}\n", screen);
 
         var matrix = Phone.Run(() => ((DonorIdPage)((NavigationPage)Application.Current.Windows[0].Page).CurrentPage).FindByName<BarcodeGeneratorView>("DonorBarcode").Matrix);
-        Assert.Equal("1", new Code128Reader().decodeRow(0, matrix.getRow(0, null), null).Text);
+        Assert.Equal(Donor, new Code128Reader().decodeRow(0, matrix.getRow(0, null), null).Text);
     }
 
     [Fact]

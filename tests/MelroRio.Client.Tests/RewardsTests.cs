@@ -70,7 +70,7 @@ public class RewardsTests : AppTest
         Assert.Equal(1, Calls("Referrals"));
 
         Phone.Tap("Send to friend or family");
-        Assert.Equal(["shared: Invite a friend | Come and give blood with me | Jana invites you to become a blood donor. Register here: | https://drabevo.example/invite?from=1"], Phone.Shared);
+        Assert.Equal(["shared: Invite a friend | Come and give blood with me | Jana invites you to become a blood donor. Register here: | https://drabevo.example/invite?from=123456789"], Phone.Shared);
         Phone.Refresh();
         Phone.WaitFor(_ => Calls("Referrals") == 2);
     }
