@@ -213,8 +213,6 @@ internal static class AppController
     public static NavigationPage InitApplication()
     {
         PushNotificationDeliveryReports = [];
-        // Until a main page is made for this start, alerts go to the new navigation page.
-        AppMainPage = null;
 
         Barrel.ApplicationId = AppInfo.PackageName;
         Barrel.Current.AutoExpire = true;

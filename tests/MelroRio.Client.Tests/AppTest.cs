@@ -1,6 +1,7 @@
 extern alias backend;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using backend::MelroRio.Backend;
 using MauiHost;
 using Microsoft.AspNetCore.Builder;
@@ -44,6 +45,9 @@ public abstract class AppTest : IDisposable
     protected Phone StartPhone()
     {
         Phone?.Stop();
+        // A phone starts the app in a new process; here the app's static main page of the last start
+        // would still take the alerts.
+        typeof(AppController).GetProperty("AppMainPage", BindingFlags.NonPublic | BindingFlags.Static)!.SetValue(null, null);
         return Phone = Phone.Start(DataDir, Log);
     }
 

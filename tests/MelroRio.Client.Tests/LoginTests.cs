@@ -108,7 +108,7 @@ public class LoginTests : AppTest
     }
 
     [Fact]
-    public void The_scanner_hands_back_the_first_donor_barcode_and_closes()
+    public async Task The_scanner_hands_back_the_first_donor_barcode_and_closes()
     {
         StartPhone().WaitFor("Log In");
         var scanner = Phone.Run(() => new BarcodeScannerPage());
@@ -116,7 +116,7 @@ public class LoginTests : AppTest
         var camera = Phone.Run(() => scanner.FindByName<CameraView>("Scanner"));
         camera.ReportDetection("123456789", BarcodeFormats.Code128);
         camera.ReportDetection("999999999", BarcodeFormats.Code128);
-        Assert.Equal("123456789", scanner.ScannedCode.Result);
+        Assert.Equal("123456789", await scanner.ScannedCode);
         Phone.WaitFor(_ => Pages().SequenceEqual(["LoginPage"]), what: "the scanner to close");
     }
 

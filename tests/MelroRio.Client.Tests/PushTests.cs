@@ -124,19 +124,26 @@ public class PushTests : AppTest
     }
 
     [Fact]
-    public void A_value_in_the_legacy_store_moves_to_secure_storage_on_first_read()
+    public void A_value_in_the_legacy_store_moves_to_secure_storage_on_first_read_and_log_off_clears_both()
     {
         LogIn();
         Phone.Stop();
         var stored = Storage();
         stored.Remove("DeviceId", out string id);
-        File.WriteAllText(Path.Combine(DataDir, "legacy-secure-storage.json"), JsonSerializer.Serialize(new Dictionary<string, string> { ["DeviceId"] = id }));
+        File.WriteAllText(Path.Combine(DataDir, "legacy-secure-storage.json"), JsonSerializer.Serialize(new Dictionary<string, string> { ["DeviceId"] = id, ["Unread"] = "x" }));
         File.WriteAllText(Path.Combine(DataDir, "secure-storage.json"), JsonSerializer.Serialize(stored));
 
         // The start reads the device id to choose its first page.
         StartPhone().WaitFor("Home");
-        Assert.Empty(Storage("legacy-secure-storage.json"));
+        Assert.Equal(["Unread"], Storage("legacy-secure-storage.json").Keys);
         Assert.Equal(id, Storage()["DeviceId"]);
+
+        Phone.Tab("Profile");
+        Phone.Tap("Log off");
+        Phone.Answer("Yes");
+        Phone.WaitFor("Log In");
+        Assert.Empty(Storage("legacy-secure-storage.json"));
+        Assert.Empty(Storage());
     }
 
     /// <summary>The start of a PNG file: its signature and header chunk, which give the image's size.</summary>

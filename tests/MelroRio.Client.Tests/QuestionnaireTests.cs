@@ -138,7 +138,7 @@ public class QuestionnaireTests : AppTest
         Phone.Type(Rating, "9");
         Phone.Done(Rating);
         Phone.Tap("Submit");
-        Assert.Contains(string.Format(Strings.Error_Questionnaire_InvalidFields, 1, Helpers.Utils.GetErrorsSuffix(1)), Phone.WaitFor("alert: Take note"));
+        Assert.Contains("Please correct the invalid fields (1)", Phone.WaitFor("alert: Take note"));
         Phone.Answer("OK");
         Assert.Null(Server.SavedValue(Donor, 2, 202));
 

@@ -66,7 +66,7 @@ public class RewardsTests : AppTest
         Phone.Tap("Learn more!");
         string screen = Phone.WaitFor("Tomáš Dvořák");
         Assert.Contains("Share Life", screen);
-        Assert.Contains("Tomáš Dvořák  Donations 2\nInvitation link\nEva Malá  Donations 0\nInvitation link", screen);
+        Assert.Contains("Tomáš Dvořák  Donations 2\nInvitation link\nEva Malá  Donations 0\nOther", screen);
         Assert.Equal(1, Calls("Referrals"));
 
         Phone.Tap("Send to friend or family");

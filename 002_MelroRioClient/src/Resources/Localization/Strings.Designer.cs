@@ -274,7 +274,7 @@ namespace MelroRio.Client.Resources.Localization {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Please correct the invalid fields.
+        ///   Looks up a localized string similar to Please correct the invalid fields ({0}).
         /// </summary>
         internal static string Error_Questionnaire_InvalidFields {
             get {
