@@ -1,6 +1,7 @@
 // Stand-in for the CameraScanner.Maui package: a camera barcode-scanner view. No camera exists here, so
-// it never detects on its own; ReportDetection is how a device hands it a code it saw. Member names are
-// those of the package's public API, so the same page builds against the real package on Android.
+// it never detects on its own; ReportDetection is how a device hands it a code it saw. As in the package,
+// the camera is off until CameraEnabled is set. Member names are those of the package's public API, so
+// the same page builds against the real package on Android.
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Hosting;
 
@@ -16,8 +17,6 @@ namespace CameraScanner.Maui
     public class BarcodeResult
     {
         public string DisplayValue { get; set; }
-
-        public BarcodeFormats BarcodeFormat { get; set; }
     }
 
     public class OnDetectionFinishedEventArg : EventArgs
@@ -29,7 +28,7 @@ namespace CameraScanner.Maui
     {
         public static readonly BindableProperty BarcodeFormatsProperty = BindableProperty.Create(nameof(BarcodeFormats), typeof(BarcodeFormats), typeof(CameraView), BarcodeFormats.Code128);
 
-        public static readonly BindableProperty CameraEnabledProperty = BindableProperty.Create(nameof(CameraEnabled), typeof(bool), typeof(CameraView), true);
+        public static readonly BindableProperty CameraEnabledProperty = BindableProperty.Create(nameof(CameraEnabled), typeof(bool), typeof(CameraView), false);
 
         public static readonly BindableProperty PauseScanningProperty = BindableProperty.Create(nameof(PauseScanning), typeof(bool), typeof(CameraView), false);
 
@@ -65,7 +64,7 @@ namespace CameraScanner.Maui
             if (!CameraEnabled || PauseScanning || (BarcodeFormats & format) == 0) { return; }
             OnDetectionFinished?.Invoke(this, new OnDetectionFinishedEventArg
             {
-                BarcodeResults = [new BarcodeResult { DisplayValue = text, BarcodeFormat = format }]
+                BarcodeResults = [new BarcodeResult { DisplayValue = text }]
             });
         }
     }

@@ -1,7 +1,7 @@
 // Stand-in for the FFImageLoading.Maui package: an image view that, once shown (Loaded), loads its source
 // (URL, file or stream) in the background, reads the image's pixel size and reports it through Success,
 // or Error, then Finish. There is no renderer here, so it draws nothing.
-using FFImageLoading.Maui.CachedImageEvents;
+using static FFImageLoading.Maui.CachedImageEvents;
 using FFImageLoading.Work;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Hosting;
@@ -51,9 +51,9 @@ namespace FFImageLoading.Maui
                     byte[] bytes = await LoadAsync(source);
                     Success?.Invoke(this, new SuccessEventArgs(ImageHeader.Read(bytes)));
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    Error?.Invoke(this, new CachedImageEvents.ErrorEventArgs(ex));
+                    Error?.Invoke(this, new CachedImageEvents.ErrorEventArgs());
                 }
                 Finish?.Invoke(this, new FinishEventArgs());
             });
@@ -135,20 +135,22 @@ namespace FFImageLoading.Maui
     }
 }
 
-namespace FFImageLoading.Maui.CachedImageEvents
+namespace FFImageLoading.Maui
 {
-    public class SuccessEventArgs(ImageInformation imageInformation) : EventArgs
+    public static class CachedImageEvents
     {
-        public ImageInformation ImageInformation { get; } = imageInformation;
-    }
+        public class SuccessEventArgs(ImageInformation imageInformation) : EventArgs
+        {
+            public ImageInformation ImageInformation { get; } = imageInformation;
+        }
 
-    public class ErrorEventArgs(Exception exception) : EventArgs
-    {
-        public Exception Exception { get; } = exception;
-    }
+        public class ErrorEventArgs : EventArgs
+        {
+        }
 
-    public class FinishEventArgs : EventArgs
-    {
+        public class FinishEventArgs : EventArgs
+        {
+        }
     }
 }
 

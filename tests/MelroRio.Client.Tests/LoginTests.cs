@@ -116,7 +116,7 @@ public class LoginTests : AppTest
         var camera = Phone.Run(() => scanner.FindByName<CameraView>("Scanner"));
         camera.ReportDetection("123456789", BarcodeFormats.Code128);
         camera.ReportDetection("999999999", BarcodeFormats.Code128);
-        Assert.Equal("123456789", await scanner.ScannedCode);
+        Assert.Equal("123456789", await scanner.ScannedCode.WaitAsync(TimeSpan.FromSeconds(10)));
         Phone.WaitFor(_ => Pages().SequenceEqual(["LoginPage"]), what: "the scanner to close");
     }
 

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using FFImageLoading.Maui;
-using FFImageLoading.Maui.CachedImageEvents;
+using static FFImageLoading.Maui.CachedImageEvents;
 using Microsoft.Maui.Controls.Xaml;
 using Localization = MelroRio.Client.Resources.Localization;
 
