@@ -1,5 +1,5 @@
 // Stand-in for the Plugin.FirebasePushNotifications package: the builder call and the options the
-// Android head sets. Only AutoInitEnabled changes what the stand-in does.
+// phone stand-in sets. Only AutoInitEnabled changes what the stand-in does.
 using Microsoft.Maui.Hosting;
 using Plugin.FirebasePushNotifications.Model;
 
@@ -27,13 +27,6 @@ namespace Plugin.FirebasePushNotifications.Model
         public bool AutoInitEnabled { get; set; } = true;
 
         public object QueueFactory { get; set; }
-
-        public AndroidOptions Android { get; } = new();
-    }
-
-    public class AndroidOptions
-    {
-        public Platforms.Channels.NotificationChannelRequest[] NotificationChannels { get; set; } = [];
     }
 }
 
@@ -41,17 +34,5 @@ namespace Plugin.FirebasePushNotifications.Model.Queues
 {
     public class PersistentQueueFactory
     {
-    }
-}
-
-namespace Plugin.FirebasePushNotifications.Platforms.Channels
-{
-    public class NotificationChannelRequest
-    {
-        public string ChannelId { get; init; }
-
-        public string ChannelName { get; set; }
-
-        public bool IsDefault { get; set; }
     }
 }

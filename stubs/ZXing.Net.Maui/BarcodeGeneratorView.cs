@@ -10,7 +10,6 @@ namespace ZXing.Net.Maui
     public enum BarcodeFormat
     {
         Code128,
-        QrCode,
     }
 }
 
@@ -18,8 +17,7 @@ namespace ZXing.Net.Maui.Controls
 {
     public class BarcodeGeneratorView : View
     {
-        public static readonly BindableProperty FormatProperty = BindableProperty.Create(nameof(Format), typeof(BarcodeFormat), typeof(BarcodeGeneratorView), BarcodeFormat.Code128,
-            propertyChanged: (b, o, n) => ((BarcodeGeneratorView)b).Encode());
+        public static readonly BindableProperty FormatProperty = BindableProperty.Create(nameof(Format), typeof(BarcodeFormat), typeof(BarcodeGeneratorView), BarcodeFormat.Code128);
 
         public static readonly BindableProperty ValueProperty = BindableProperty.Create(nameof(Value), typeof(string), typeof(BarcodeGeneratorView), null,
             propertyChanged: (b, o, n) => ((BarcodeGeneratorView)b).Encode());
@@ -52,12 +50,7 @@ namespace ZXing.Net.Maui.Controls
 
         void Encode()
         {
-            var format = Format switch
-            {
-                BarcodeFormat.QrCode => ZXing.BarcodeFormat.QR_CODE,
-                _ => ZXing.BarcodeFormat.CODE_128,
-            };
-            Matrix = string.IsNullOrEmpty(Value) ? null : new MultiFormatWriter().encode(Value, format, 0, 0);
+            Matrix = string.IsNullOrEmpty(Value) ? null : new MultiFormatWriter().encode(Value, ZXing.BarcodeFormat.CODE_128, 0, 0);
             OnPropertyChanged(nameof(Matrix));
         }
     }

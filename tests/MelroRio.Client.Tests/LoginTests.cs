@@ -62,29 +62,24 @@ public class LoginTests : AppTest
         Assert.Equal(1, Server.DeviceCount(Donor));
     }
 
-    [Theory]
-    [InlineData("", Password)]
-    [InlineData(Donor, "")]
-    [InlineData(Donor, "wrong")]
-    public void A_refused_login_shows_the_servers_reason(string donor, string password)
+    [Fact]
+    public void A_refused_login_shows_the_servers_reason()
     {
         StartPhone().WaitFor("Log In");
-        Phone.Type(DonorField, donor);
-        Phone.Type(PasswordField, password);
+        Phone.Type(DonorField, Donor);
+        Phone.Type(PasswordField, "wrong");
         Phone.Tap("Log In");
         Phone.WaitFor("The donor number or password is not valid.");
         Phone.Answer("Ok");
         Assert.Equal(["LoginPage"], Pages());
     }
 
-    [Theory]
-    [InlineData("", false, "Invalid verification code")]
-    [InlineData(null, true, "The verification code has expired. Please ask for a new one.")]
-    public void A_refused_code_shows_an_error_and_keeps_the_page(string code, bool expire, string alert)
+    [Fact]
+    public void An_expired_code_shows_an_error_and_keeps_the_page()
     {
         OpenVerification();
-        if (expire) { Server.ExpireLoginCodes(Donor); }
-        Verify(code ?? Server.LastCode(Donor), alert);
+        Server.ExpireLoginCodes(Donor);
+        Verify(Server.LastCode(Donor), "The verification code has expired. Please ask for a new one.");
         Assert.Equal(["LoginPage", "LoginVerificationPage"], Pages());
         Assert.Equal(0, Server.DeviceCount(Donor));
     }

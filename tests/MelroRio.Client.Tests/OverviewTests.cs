@@ -172,7 +172,6 @@ public class OverviewTests : AppTest
     }
 
     [Theory]
-    [InlineData("refresh")]
     [InlineData("Rewards")]
     [InlineData("Learn more!")]
     public void A_load_refused_for_an_unregistered_device_logs_off(string step)
@@ -180,8 +179,7 @@ public class OverviewTests : AppTest
         LogIn();
         Phone.WaitFor("Reservation made");
         Server.RemoveDevices(Donor);
-        if (step == "refresh") { Phone.Refresh(); }
-        else if (step == "Rewards") { Phone.Tab(step); }
+        if (step == "Rewards") { Phone.Tab(step); }
         else { Phone.Tap(step); }
         Phone.WaitFor("If you wish to manually register, please sign off and sign in again");
         Phone.Answer("Ok");

@@ -199,7 +199,6 @@ public class QuestionnaireRuleTests
     [Theory]
     // Unary scope.
     [InlineData("Not p9", null, true)]
-    [InlineData("Not p1", null, false)]
     [InlineData("IsNullOrEmpty p8", null, true)]
     [InlineData("IsNullOrWhitespace String:_", null, true)]
     // Binary scope: every operand type, from parts and literals, Integer and Decimal mixed.

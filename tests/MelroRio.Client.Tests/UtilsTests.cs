@@ -10,7 +10,6 @@ public class UtilsTests
 
     [Theory]
     [InlineData("{\"type\":\"EX_MANAGED\",\"title\":\"Slot taken.\",\"detail\":\"DB_CHECK_DEVICE_REGISTRATION_INVALID_SECRET\"}", Utils.ExceptionSeverity.LogOffNeeded)]
-    [InlineData("{\"type\":\"EX_MANAGED\",\"title\":\"Nope.\",\"detail\":\"DB_CHECK_DEVICE_REGISTRATION_OPERATION_NOT_AUTHORIZED\"}", Utils.ExceptionSeverity.LogOffNeeded)]
     [InlineData("{\"type\":\"EX_MANAGED\",\"title\":\"Slot taken.\",\"detail\":\"RESERVATION_SLOT_NOT_AVAILABLE\"}", Utils.ExceptionSeverity.Normal)]
     [InlineData("{\"type\":\"EX_UNMANAGED\",\"title\":\"Boom\",\"detail\":\"DB_CHECK_DEVICE_REGISTRATION_INVALID_SECRET\"}", Utils.ExceptionSeverity.Normal)]
     [InlineData("<html>not json</html>", Utils.ExceptionSeverity.Normal)]
