@@ -670,9 +670,9 @@ internal static class AppController
             }
         }
         // The list is written back after every call, including when offline, so unsent reports
-        // survive a restart. TimeSpan.MaxValue keeps the entry from expiring even though
-        // AutoExpire is on.
-        Barrel.Current.Add(PN_DELIVERY_REPORTS, PushNotificationDeliveryReports, TimeSpan.MaxValue);
+        // survive a restart. A hundred years keeps the entry from expiring even though AutoExpire
+        // is on (TimeSpan.MaxValue would overflow the expiry date).
+        Barrel.Current.Add(PN_DELIVERY_REPORTS, PushNotificationDeliveryReports, TimeSpan.FromDays(36500));
         _mutex.Release();
     }
     #endregion

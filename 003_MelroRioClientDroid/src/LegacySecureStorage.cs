@@ -15,6 +15,9 @@ namespace MelroRio.Client.Droid
         /// </summary>
         internal readonly string Alias = $"{AppInfo.PackageName}.xamarinessentials";
 
+        // One lock for every call, so key store access is serialized across threads.
+        static readonly object locker = new object();
+
         public Task<string> GetAsync(string key)
         {
             // A whitespace-only key also throws ArgumentNullException.
@@ -22,7 +25,6 @@ namespace MelroRio.Client.Droid
                 throw new ArgumentNullException(nameof(key));
 
             var value = string.Empty;
-            var locker = new object();
 
             var result = Preferences.Get(key, null, Alias);
             // A missing or empty stored value returns an empty string, not null.

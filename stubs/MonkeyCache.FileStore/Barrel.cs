@@ -68,13 +68,12 @@ namespace MonkeyCache.FileStore
         }
 
         /// <summary>
-        /// Stores the data under the key, replacing what was there; TimeSpan.MaxValue (or any span past
-        /// the end of the calendar) never expires.
+        /// Stores the data under the key, replacing what was there; a span that ends past the end of
+        /// the calendar throws ArgumentOutOfRangeException.
         /// </summary>
         public void Add<T>(string key, T data, TimeSpan expireIn)
         {
-            DateTime now = DateTime.UtcNow;
-            var entry = new Entry<T> { Data = data, ExpiresUtc = expireIn < DateTime.MaxValue - now ? now + expireIn : null };
+            var entry = new Entry<T> { Data = data, ExpiresUtc = DateTime.UtcNow.Add(expireIn) };
             string json = JsonConvert.SerializeObject(entry);
             lock (sync)
             {
@@ -88,7 +87,7 @@ namespace MonkeyCache.FileStore
         {
             public T Data { get; set; }
 
-            public DateTime? ExpiresUtc { get; set; }
+            public DateTime ExpiresUtc { get; set; }
         }
     }
 }

@@ -295,7 +295,7 @@ public class QuestionnaireRuleTests
 
     /// <summary>
     /// Switch 1 shows Integer 21 inside group 20 and swaps the drop-down's dictionary; Set keeps 22 = 21 * 2;
-    /// Validate flags 21 above 10. Each edit re-runs the rules that read the edited part.
+    /// Validate flags 21 above 10. Each edit re-runs the rules that read the edited part; a rule for a missing part is skipped.
     /// </summary>
     [Fact]
     public void Edits_rerun_style_set_and_validate_over_parts_inside_a_group()
@@ -313,6 +313,8 @@ public class QuestionnaireRuleTests
                 new QuestionnaireRule { PartId = 21, ActionType = RuleActionType.Validate, TriggerExpressionId = 3, InvalidValueMessage = "Too many" },
                 new QuestionnaireRule { PartId = 23, ActionType = RuleActionType.Default, DictionaryId = 7 },
                 new QuestionnaireRule { PartId = 23, ActionType = RuleActionType.Style, TriggerExpressionId = 1, DictionaryId = 8 },
+                // A rule for a part that is not in the tree, read by the same trigger.
+                new QuestionnaireRule { PartId = 99, ActionType = RuleActionType.Style, TriggerExpressionId = 1, IsVisible = true },
             ],
             QuestionnaireDictionaries = [new() { DictionaryId = 7, DictionaryItemId = 2, Value = "B" }, new() { DictionaryId = 8, DictionaryItemId = 3, Value = "C" }],
             QuestionnaireRuleTriggerExpressions = [.. Expressions<QuestionnaireRuleTriggerExpression>("Equals p1 Boolean:True", "Not p1"),

@@ -43,11 +43,11 @@ public class ReservationTests : AppTest
 
     static bool Weekday(DateTime day) => day.DayOfWeek is not (DayOfWeek.Saturday or DayOfWeek.Sunday);
 
-    /// <summary>Chooses the day and time on step 2 and confirms.</summary>
+    /// <summary>Chooses the day and the slot starting at time on step 2 and confirms.</summary>
     void Book(DateTime day, string time)
     {
         Phone.Tap(day.Day.ToString());
-        TapShown(time);
+        TapShown(time + " - ");
         Phone.Tap("Confirm reservation");
     }
 
@@ -139,17 +139,17 @@ public class ReservationTests : AppTest
         Phone.Answer("No");
         Phone.WaitFor("Confirm reservation");
 
-        Phone.Tap(chosen);
+        Phone.Tap(chosen + " - ");
         Phone.Tap("Confirm reservation");
         string home = Phone.WaitFor("Reservation made");
         Assert.Contains($"{day:dddd dd/MM/yyyy}", home);
         Assert.Contains(chosen, home);
     }
 
-    /// <summary>The calendar's days are the centre's days, wherever the phone is.</summary>
+    /// <summary>The calendar's days are the centre's days, wherever the phone is; a slot shows its start and end.</summary>
     [Theory]
-    [InlineData("America/Los_Angeles", "Praha – Vinohrady", true, "07h00m")]
-    [InlineData("Asia/Tokyo", "New York – Midtown", false, "15h45m")]
+    [InlineData("America/Los_Angeles", "Praha – Vinohrady", true, "07h00m - 07h20m")]
+    [InlineData("Asia/Tokyo", "New York – Midtown", false, "15h45m - 16h00m")]
     public void A_months_slots_are_those_of_the_centres_month(string phoneTimeZone, string centre, bool firstDay, string slot)
     {
         try

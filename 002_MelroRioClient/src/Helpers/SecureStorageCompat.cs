@@ -40,11 +40,6 @@ namespace MelroRio.Client.Helpers
             try
             {
                 val = _legacySecureStorage.GetAsync(key).Result;
-
-                // Remove the token from storage (the operation is optimized and
-                // this command will only be performed when there really was
-                // a token stored)
-                _legacySecureStorage.Remove(key);
             }
             catch (Exception) { }
 
@@ -59,13 +54,27 @@ namespace MelroRio.Client.Helpers
                 task = Task.CompletedTask;
             }
 
-            return task.ContinueWith(_ =>
+            return task.ContinueWith(t =>
             {
+                // A failed write faults the returned task with its own error, and
+                // the legacy token stays stored
+                t.GetAwaiter().GetResult();
+
+                // Remove the token from storage once it is migrated, when it could
+                // be read (the operation is optimized and this command will only be
+                // performed when there really was a token stored)
+                try
+                {
+                    if (val != null)
+                        _legacySecureStorage.Remove(key);
+                }
+                catch (Exception) { }
+
                 // Retrieve tokens after they have been migrated to newly
                 // secured storage
                 return SecureStorage.GetAsync(key).Result;
 
-            }, TaskContinuationOptions.OnlyOnRanToCompletion);
+            });
         }
 
 

@@ -1449,8 +1449,8 @@ namespace MelroRio.Client.Models
             foreach (var r in QuestionnaireRules)
             {
                 // Each target part is collected once, so a part is re-run once however many of its
-                // rules reference the sender.
-                if (!affectedParts.Contains(r.Part))
+                // rules reference the sender. A rule whose part is not in the tree has no part to re-run.
+                if (r.Part != null && !affectedParts.Contains(r.Part))
                 {
                     if (ContainsQuestionnairePart((QuestionnairePart)sender, r.TriggerExpression) || ContainsQuestionnairePart((QuestionnairePart)sender, r.CalculationExpression))
                     {

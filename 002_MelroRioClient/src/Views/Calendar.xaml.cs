@@ -216,9 +216,11 @@ public partial class Calendar : ContentView
     {
         // Null always counts as a change, so clearing raises PropertyChanged and runs
         // SelectedDateCommand with null, even if nothing was selected. The IsSelected flags on the
-        // items are left as they are.
+        // items are cleared too, so the day can be selected again.
         if(di == null)
         {
+            foreach(var dayItem in DaysInMonth)
+                dayItem.IsSelected = false;
             _selectedDate = null;
             return true;
         }

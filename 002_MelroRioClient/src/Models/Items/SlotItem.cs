@@ -26,7 +26,7 @@ namespace MelroRio.Client.Models.Items
             {
                 if (TimeFrom.HasValue && TimeTo.HasValue)
                 {
-                    return string.Format(Strings.Format_DateTime_HoursAndMinutes, TimeFrom.Value);
+                    return string.Format(Strings.Format_DateTime_HoursAndMinutes + " - " + Strings.Format_DateTime_HoursAndMinutes.Replace("{0:", "{1:"), TimeFrom.Value, TimeTo.Value);
                 }
                 if (TimeFrom.HasValue && !TimeTo.HasValue)
                 {
