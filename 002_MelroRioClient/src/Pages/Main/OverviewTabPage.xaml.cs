@@ -346,7 +346,7 @@ public partial class OverviewTabPage : CustomContentPage
         return section;
     }
 
-    private object CreateQuestionnaireItem() => new eg().LoadDataTemplate();
+    private object CreateQuestionnaireItem() => new QuestionnaireItemTemplate().LoadDataTemplate();
 
     private object CreateQuestionnairesEmptyView() => new Label
     {

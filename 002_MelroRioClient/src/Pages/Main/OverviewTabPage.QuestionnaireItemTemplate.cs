@@ -4,7 +4,7 @@ namespace MelroRio.Client.Pages.Main {
     using Microsoft.Maui.Graphics;
 
     public partial class OverviewTabPage : MelroRio.Client.Views.CustomContentPage {
-        private sealed partial class eg {
+        private sealed class QuestionnaireItemTemplate {
             internal object LoadDataTemplate() {
                 var pageSource = new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(global::MelroRio.Client.Views.CustomContentPage));
 
