@@ -142,7 +142,7 @@ namespace MelroRio.Client.Helpers
             }
             if (prblmDetails == null)
             {
-                return 0;
+                return ExceptionSeverity.Normal;
             }
 
             // Analyze managed exceptions
@@ -158,7 +158,7 @@ namespace MelroRio.Client.Helpers
                 }
             }
 
-            return 0;
+            return ExceptionSeverity.Normal;
         }
 
 

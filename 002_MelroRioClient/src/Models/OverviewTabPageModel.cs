@@ -346,12 +346,12 @@ public class OverviewTabPageModel : INotifyPropertyChanged
                         // Timeouts surface as OperationCanceledException; wrapping them gives
                         // GetErrorSeverity and GetErrorMessage a TimeoutException with a readable
                         // message while keeping the original as inner exception.
-                        if (ex is OperationCanceledException e)
+                        if (ex is OperationCanceledException)
                             ex = new TimeoutException(Strings.Error_TimeoutOccurred, ex);
 
-                        // A severity above zero ends the session: the user is told, logged off and
+                        // A severity above Normal ends the session: the user is told, logged off and
                         // the loop exits without offering a retry.
-                        if (Utils.GetErrorSeverity(ex) > 0)
+                        if (Utils.GetErrorSeverity(ex) > Utils.ExceptionSeverity.Normal)
                         {
                             await AppController.DisplayAlert(Strings.Error_GenericTitle, Utils.GetErrorMessage(Strings.Error_Reservation_Cancel_Failed, ex, Strings.LogOffNeeded), Strings.Error_OkButtonTitle);
                             await AppController.LogOff();
@@ -407,10 +407,10 @@ public class OverviewTabPageModel : INotifyPropertyChanged
                     }
                     catch (Exception ex)
                     {
-                        if (ex is OperationCanceledException e)
+                        if (ex is OperationCanceledException)
                             ex = new TimeoutException(Strings.Error_TimeoutOccurred, ex);
 
-                        if (Utils.GetErrorSeverity(ex) > 0)
+                        if (Utils.GetErrorSeverity(ex) > Utils.ExceptionSeverity.Normal)
                         {
                             await AppController.DisplayAlert(Strings.Error_GenericTitle, Utils.GetErrorMessage(Strings.Error_Questionnaire_Dismiss_Failed, ex, Strings.LogOffNeeded), Strings.Error_OkButtonTitle);
                             await AppController.LogOff();
@@ -449,10 +449,10 @@ public class OverviewTabPageModel : INotifyPropertyChanged
             }
             catch (Exception ex)
             {
-                if (ex is OperationCanceledException e)
+                if (ex is OperationCanceledException)
                     ex = new TimeoutException(Strings.Error_TimeoutOccurred, ex);
 
-                if (Utils.GetErrorSeverity(ex) > 0)
+                if (Utils.GetErrorSeverity(ex) > Utils.ExceptionSeverity.Normal)
                 {
                     await AppController.DisplayAlert(Strings.Error_GenericTitle, Utils.GetErrorMessage(Strings.Error_BaseData_LoadData_Failed, ex, Strings.LogOffNeeded), Strings.Error_OkButtonTitle);
                     await AppController.LogOff();

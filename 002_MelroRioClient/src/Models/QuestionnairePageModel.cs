@@ -227,9 +227,9 @@ namespace MelroRio.Client.Models
                             // ran out, so it is shown as a timeout and not as a cancel.
                             Exception displayEx = ex is OperationCanceledException ? new TimeoutException(Strings.Error_TimeoutOccurred, ex) : ex;
 
-                            // Severity above zero is treated as not recoverable. The user gets
+                            // Severity above Normal is treated as not recoverable. The user gets
                             // only OK and is logged off, with no retry offered.
-                            if (Utils.GetErrorSeverity(displayEx) > 0)
+                            if (Utils.GetErrorSeverity(displayEx) > Utils.ExceptionSeverity.Normal)
                             {
                                 await AppController.DisplayAlert(
                                     Strings.Error_GenericTitle,
@@ -280,7 +280,7 @@ namespace MelroRio.Client.Models
                     {
                         Exception displayEx = ex is OperationCanceledException ? new TimeoutException(Strings.Error_TimeoutOccurred, ex) : ex;
 
-                        if (Utils.GetErrorSeverity(displayEx) > 0)
+                        if (Utils.GetErrorSeverity(displayEx) > Utils.ExceptionSeverity.Normal)
                         {
                             await AppController.DisplayAlert(
                                 Strings.Error_GenericTitle,
@@ -352,7 +352,7 @@ namespace MelroRio.Client.Models
                         {
                             Exception displayEx = ex is OperationCanceledException ? new TimeoutException(Strings.Error_TimeoutOccurred, ex) : ex;
 
-                            if (Utils.GetErrorSeverity(displayEx) > 0)
+                            if (Utils.GetErrorSeverity(displayEx) > Utils.ExceptionSeverity.Normal)
                             {
                                 await AppController.DisplayAlert(
                                     Strings.Error_GenericTitle,
@@ -407,7 +407,7 @@ namespace MelroRio.Client.Models
                 {
                     Exception displayEx = ex is OperationCanceledException ? new TimeoutException(Strings.Error_TimeoutOccurred, ex) : ex;
 
-                    if (Utils.GetErrorSeverity(displayEx) > 0)
+                    if (Utils.GetErrorSeverity(displayEx) > Utils.ExceptionSeverity.Normal)
                     {
                         await AppController.DisplayAlert(
                             Strings.Error_GenericTitle,

@@ -210,9 +210,9 @@ namespace MelroRio.Client.Models
                     ex = new TimeoutException(Resources.Localization.Strings.Error_TimeoutOccurred, ex);
                 }
 
-                // A positive severity means the session cannot continue, so the user is told a
+                // A severity above Normal means the session cannot continue, so the user is told a
                 // log-off is needed and is then logged off.
-                if (Utils.GetErrorSeverity(ex) > 0)
+                if (Utils.GetErrorSeverity(ex) > Utils.ExceptionSeverity.Normal)
                 {
                     await AppController.DisplayAlert(Resources.Localization.Strings.Error_GenericTitle, Utils.GetErrorMessage(Resources.Localization.Strings.Error_Referrals_LoadData_Failed, ex, Resources.Localization.Strings.LogOffNeeded), Resources.Localization.Strings.Error_OkButtonTitle);
                     await AppController.LogOff();

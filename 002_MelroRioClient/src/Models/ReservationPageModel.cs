@@ -314,8 +314,7 @@ namespace MelroRio.Client.Models
                     if (e is OperationCanceledException)
                         e = new TimeoutException(Resources.Localization.Strings.Error_TimeoutOccurred, e);
 
-                    byte severity = (byte)Helpers.Utils.GetErrorSeverity(e);
-                    if (severity >= 1)
+                    if (Helpers.Utils.GetErrorSeverity(e) > Helpers.Utils.ExceptionSeverity.Normal)
                     {
                         await AppController.DisplayAlert(
                             Resources.Localization.Strings.Error_GenericTitle,
@@ -379,8 +378,7 @@ namespace MelroRio.Client.Models
                     if (e is OperationCanceledException)
                         e = new TimeoutException(Resources.Localization.Strings.Error_TimeoutOccurred, e);
 
-                    byte severity = (byte)Helpers.Utils.GetErrorSeverity(e);
-                    if (severity >= 1)
+                    if (Helpers.Utils.GetErrorSeverity(e) > Helpers.Utils.ExceptionSeverity.Normal)
                     {
                         await AppController.DisplayAlert(
                             Resources.Localization.Strings.Error_GenericTitle,
@@ -444,8 +442,7 @@ namespace MelroRio.Client.Models
                     if (e is OperationCanceledException)
                         e = new TimeoutException(Resources.Localization.Strings.Error_TimeoutOccurred, e);
 
-                    byte severity = (byte)Helpers.Utils.GetErrorSeverity(e);
-                    if (severity >= 1)
+                    if (Helpers.Utils.GetErrorSeverity(e) > Helpers.Utils.ExceptionSeverity.Normal)
                     {
                         await AppController.DisplayAlert(
                             Resources.Localization.Strings.Error_GenericTitle,
