@@ -464,25 +464,25 @@ namespace MelroRio.Client.Models
             {
                 foreach (MelroRio.Server.QuestionnaireRule rule in data.QuestionnaireRules)
                 {
-                    QuestionnaireRule i = new QuestionnaireRule(rule);
+                    QuestionnaireRule ruleItem = new QuestionnaireRule(rule);
                     // The result is null if the rule's part id is not in the tree. Such a rule
                     // still runs, since ApplyQuestionnaireRules matches rules by PartId.
-                    i.Part = GetQuestionnairePart(i.PartId, QuestionnaireParts);
+                    ruleItem.Part = GetQuestionnairePart(ruleItem.PartId, QuestionnaireParts);
 
                     if (rule.DictionaryId.HasValue)
                     {
                         // A rule with a DictionaryId always gets a dictionary object, even an
                         // empty one if no entries match. A non-null dictionary on a rule replaces
                         // the part's dictionary.
-                        i.Dictionary = new QuestionnaireDictionary();
+                        ruleItem.Dictionary = new QuestionnaireDictionary();
                         if (data.QuestionnaireDictionaries != null)
                         {
                             // The server sends all dictionaries flattened. Rows are grouped here
                             // by DictionaryId, and each row becomes one id/value entry.
                             foreach (MelroRio.Server.QuestionnaireDictionary d in data.QuestionnaireDictionaries.Where(d => d.DictionaryId == rule.DictionaryId))
                             {
-                                i.Dictionary.DictionaryId = d.DictionaryId;
-                                i.Dictionary.Add(new KeyValuePair<long, string>(d.DictionaryItemId, d.Value));
+                                ruleItem.Dictionary.DictionaryId = d.DictionaryId;
+                                ruleItem.Dictionary.Add(new KeyValuePair<long, string>(d.DictionaryItemId, d.Value));
                             }
                         }
                     }
@@ -491,23 +491,23 @@ namespace MelroRio.Client.Models
                     {
                         // If the referenced trigger id is missing, the rule keeps no trigger.
                         // Style and Set rules then always apply, and Validate rules never fire.
-                        MelroRio.Server.QuestionnaireRuleTriggerExpression ex = data.QuestionnaireRuleTriggerExpressions?.FirstOrDefault(ex => ex.TriggerExpressionId == rule.TriggerExpressionId.Value);
-                        if (ex != null)
+                        MelroRio.Server.QuestionnaireRuleTriggerExpression triggerExpression = data.QuestionnaireRuleTriggerExpressions?.FirstOrDefault(t => t.TriggerExpressionId == rule.TriggerExpressionId.Value);
+                        if (triggerExpression != null)
                         {
-                            i.TriggerExpression = ExtractQuestionnaireRuleTrigger(ex, data.QuestionnaireRuleTriggerExpressions);
+                            ruleItem.TriggerExpression = ExtractQuestionnaireRuleTrigger(triggerExpression, data.QuestionnaireRuleTriggerExpressions);
                         }
                     }
 
                     if (rule.CalculationExpressionId.HasValue)
                     {
-                        MelroRio.Server.QuestionnaireRuleCalculationExpression ex = data.QuestionnaireRuleCalculationExpressions?.FirstOrDefault(ex => ex.CalculationExpressionId == rule.CalculationExpressionId.Value);
-                        if (ex != null)
+                        MelroRio.Server.QuestionnaireRuleCalculationExpression calculationExpression = data.QuestionnaireRuleCalculationExpressions?.FirstOrDefault(c => c.CalculationExpressionId == rule.CalculationExpressionId.Value);
+                        if (calculationExpression != null)
                         {
-                            i.CalculationExpression = ExtractQuestionnaireRuleCalculation(ex, data.QuestionnaireRuleCalculationExpressions);
+                            ruleItem.CalculationExpression = ExtractQuestionnaireRuleCalculation(calculationExpression, data.QuestionnaireRuleCalculationExpressions);
                         }
                     }
 
-                    QuestionnaireRules.Add(i);
+                    QuestionnaireRules.Add(ruleItem);
                 }
             }
 

@@ -279,15 +279,15 @@ namespace MelroRio.Client.Models
 
             ReferralsOverview.Clear();
 
-            foreach (var donation in data.Referrals)
+            foreach (var referral in data.Referrals)
             {
                 // A blank or missing source is shown as the localized "other" source, so each row
                 // always has a source label.
                 ReferralsOverview.Add(new Referral
                 {
-                    Donations = donation.CountOfDonations,
-                    DonorName = donation.DonorName,
-                    DonorSource = !string.IsNullOrWhiteSpace(donation.DonorSource) ? donation.DonorSource : Resources.Localization.Strings.DonorSources_Other
+                    Donations = referral.CountOfDonations,
+                    DonorName = referral.DonorName,
+                    DonorSource = !string.IsNullOrWhiteSpace(referral.DonorSource) ? referral.DonorSource : Resources.Localization.Strings.DonorSources_Other
                 });
             }
         }

@@ -514,6 +514,6 @@ namespace MelroRio.Client.Models
         }
         #endregion
 
-        bool vdContains(DayItem d1) { return AvailableVisits.Any(d2 => DateTime.Compare(d2.Date, d1.Date) == 0); }
+        bool AvailableVisitsContain(DayItem d1) { return AvailableVisits.Any(d2 => DateTime.Compare(d2.Date, d1.Date) == 0); }
     }
 }

@@ -128,7 +128,7 @@ namespace MelroRio.Client.Models
                 // Share of points already earned out of points plus catch-up points. For example
                 // 30 points and 70 catch-up points give 30 / 100 = 0.3. With both zero the
                 // division is 0/0, which yields NaN.
-                double a = Points, b = Points + CatchupPoints, progress = a / b;
+                double earned = Points, total = Points + CatchupPoints, progress = earned / total;
                 return Double.IsNaN(progress) ? 0 : progress; // Avoid NaN. In such case return zero.
             }
         }
