@@ -27,8 +27,8 @@ namespace MelroRio.Client;
 internal static class AppController
 {
     #region Constants
-    private const string DEVICE_ID = $"{nameof(DeviceId)}";
-    private const string DEVICE_LOOKUP_ID = $"{nameof(DeviceLookupId)}";
+    private const string DEVICE_ID = nameof(DeviceId);
+    private const string DEVICE_LOOKUP_ID = nameof(DeviceLookupId);
     private const string PUSH_NOTIFICATIONS_AVAILABLE = "PushNotificationsAvailable";
     private const string SHOW_PUSH_NOTIFICATIONS_PERMISSION_RATIONALE = "ShowPushNotificationsPermissionRationale";
     public const string LINK_ID_AvailableRewards = "DrabeVo_AvailableRewards";
@@ -451,12 +451,12 @@ internal static class AppController
     #region Push Notifications handlers
     private static void Firebase_OnNotificationOpened(object sender, FirebasePushNotificationResponseEventArgs e)
     {
-        ProcessPushNotification(e.Data, $"{nameof(Firebase_OnNotificationOpened)}");
+        ProcessPushNotification(e.Data, nameof(Firebase_OnNotificationOpened));
     }
 
     private static void Firebase_OnNotificationReceived(object sender, FirebasePushNotificationDataEventArgs e)
     {
-        ProcessPushNotification(e.Data, $"{nameof(Firebase_OnNotificationReceived)}");
+        ProcessPushNotification(e.Data, nameof(Firebase_OnNotificationReceived));
     }
 
     private class FcmOption : Dictionary<string, string>
@@ -517,7 +517,7 @@ internal static class AppController
         // Only the received event reads display fields for platform payloads. The opened event
         // reads just the message id, so opening a notification shows a popup only for app_notify
         // payloads.
-        if (eventType.Equals($"{nameof(Firebase_OnNotificationReceived)}"))
+        if (eventType.Equals(nameof(Firebase_OnNotificationReceived)))
         {
             if(DeviceInfo.Platform == DevicePlatform.iOS)
             {
@@ -553,7 +553,7 @@ internal static class AppController
             }
             else { throw new NotImplementedException(); }
         }
-        else if (eventType.Equals($"{nameof(Firebase_OnNotificationOpened)}"))
+        else if (eventType.Equals(nameof(Firebase_OnNotificationOpened)))
         {
             if (DeviceInfo.Platform == DevicePlatform.iOS)
             {
@@ -655,7 +655,7 @@ internal static class AppController
                 try
                 {
                     var req = new ReportPushNotificationDeliveryReq { MessageId = report.MessageId, EventType = report.EventType };
-                    await Utils.GetApiClient(30).ReportPushNotificationDeliveryAsync(Utils.FillGenericRequestFields<ReportPushNotificationDeliveryReq>(req));
+                    await Utils.GetApiClient(30).ReportPushNotificationDeliveryAsync(Utils.FillGenericRequestFields(req));
                     reported.Add(report.MessageId);
                 }
                 catch (Exception ex) { }
@@ -720,7 +720,7 @@ internal static class AppController
         try
         {
             var req = new GenericAuthorizedRequest();
-            await Utils.GetApiClient(30).RefreshDeviceRegistrationAsync(Utils.FillGenericRequestFields<GenericAuthorizedRequest>(req));
+            await Utils.GetApiClient(30).RefreshDeviceRegistrationAsync(Utils.FillGenericRequestFields(req));
         }
         catch (Exception ex) { }
     }

@@ -50,18 +50,18 @@ namespace MelroRio.Client.Helpers
 
         private static HttpClient GetHttpClient(int timeoutInSeconds)
         {
-            var handler = new HttpClient();
+            var httpClient = new HttpClient();
 
             if (timeoutInSeconds > 0)
             {
-                handler.Timeout = TimeSpan.FromSeconds(timeoutInSeconds);
+                httpClient.Timeout = TimeSpan.FromSeconds(timeoutInSeconds);
             }
 
             // Set headers
-            handler.DefaultRequestHeaders.Remove("Accept-Language");
-            handler.DefaultRequestHeaders.Add("Accept-Language", CultureInfo.CurrentUICulture.Name);
+            httpClient.DefaultRequestHeaders.Remove("Accept-Language");
+            httpClient.DefaultRequestHeaders.Add("Accept-Language", CultureInfo.CurrentUICulture.Name);
 
-            return handler;
+            return httpClient;
         }
 
         public static ProblemDetails TryExtractProblemDetails(ApiException ex)
@@ -197,7 +197,7 @@ namespace MelroRio.Client.Helpers
             Type genericType = typeof(T);
 
             DateTime reqTime = DateTime.UtcNow;
-            string timestamp = "yyyyMMddhhmmss";
+            string timestampFormat = "yyyyMMddhhmmss";
 
             foreach (var pInfo in genericType.GetProperties())
             {
@@ -236,7 +236,7 @@ namespace MelroRio.Client.Helpers
                     case "NotificationToken":
                         if (AppController.IsPushNotificationsAvailable)
                         {
-                            pInfo.SetValue(req, string.IsNullOrWhiteSpace(CrossFirebasePushNotification.Current.Token) ? null : $"{CrossFirebasePushNotification.Current.Token}");
+                            pInfo.SetValue(req, string.IsNullOrWhiteSpace(CrossFirebasePushNotification.Current.Token) ? null : CrossFirebasePushNotification.Current.Token);
                         }
                         else
                         {
@@ -245,9 +245,9 @@ namespace MelroRio.Client.Helpers
                         break;
                     case "DeviceSecret":
                         {
-                            var srcStr = $"{deviceId.ToString("D")}:{reqTime.ToString(timestamp)}".ToUpper();
+                            var srcStr = $"{deviceId.ToString("D")}:{reqTime.ToString(timestampFormat)}".ToUpper();
                             string hash = CreateMD5Hash(srcStr);
-                            pInfo.SetValue(req, $"{deviceLookupId.ToString()}:{hash}");
+                            pInfo.SetValue(req, $"{deviceLookupId}:{hash}");
                             break;
                         }
                     case "RequestTimestamp":

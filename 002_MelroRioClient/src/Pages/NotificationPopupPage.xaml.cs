@@ -265,14 +265,14 @@ namespace MelroRio.Client.Pages
 
         private void FrmContainer_SizeChanged(object sender, EventArgs e)
         {
-            var portraitHeight = FrmContainer.Width - FrmContainer.Padding.HorizontalThickness - FrmContainer.Margin.HorizontalThickness;
+            var usableWidth = FrmContainer.Width - FrmContainer.Padding.HorizontalThickness - FrmContainer.Margin.HorizontalThickness;
 
             // Skips work when the usable width is unchanged. Otherwise resizing the image could
             // resize the container and trigger this handler again.
-            if (_lastFrmContainerWidth == portraitHeight)
+            if (_lastFrmContainerWidth == usableWidth)
                 return;
 
-            _lastFrmContainerWidth = portraitHeight;
+            _lastFrmContainerWidth = usableWidth;
             SetSizes();
         }
 

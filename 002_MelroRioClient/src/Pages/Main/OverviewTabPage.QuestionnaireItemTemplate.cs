@@ -109,11 +109,10 @@ namespace MelroRio.Client.Pages.Main {
                 arrowImage.SetAppTheme<FileImageSource>(Image.SourceProperty, "arrow_right_light.png", "arrow_right_dark.png");
                 contentGrid.Children.Add(arrowImage);
 
-                var rootSwipeView = new SwipeView {
+                return new SwipeView {
                     RightItems = rightItems,
                     Content = contentGrid
                 };
-                return rootSwipeView;
             }
 
             private static object FindResource(string key) {
