@@ -227,13 +227,13 @@ public partial class Calendar : ContentView
 
         // The match is by reference, so only a DayItem built by the current BuildCalendar can be
         // selected. Items left from an earlier month are rejected.
-        DayItem diOldSelected = DaysInMonth.FirstOrDefault(i => i == di);
+        DayItem diInMonth = DaysInMonth.FirstOrDefault(i => i == di);
         //Check if provided DayItem is in collection and is not disabled
-        if (diOldSelected == null)
+        if (diInMonth == null)
             return false;
         // Reselecting the selected day returns false, so the setter raises no PropertyChanged and
         // SelectedDateCommand does not run twice for one day.
-        if (diOldSelected.IsEnabled == false || diOldSelected.IsSelected == true)
+        if (diInMonth.IsEnabled == false || diInMonth.IsSelected == true)
             return false;
 
         foreach(var dayItem in DaysInMonth)
@@ -252,7 +252,7 @@ public partial class Calendar : ContentView
         double width = 1 / 7d;
 
         //Get only Month name to display
-        CurrentMonthName = $"{DateTimeFormatInfo.CurrentInfo.GetMonthName(_currentMonth)} {_currentYear.ToString()}";
+        CurrentMonthName = $"{DateTimeFormatInfo.CurrentInfo.GetMonthName(_currentMonth)} {_currentYear}";
         //Month First Key Uppercase
         CurrentMonthName = CurrentMonthName.Substring(0, 1).ToUpper() + CurrentMonthName.Substring(1);
 
@@ -286,7 +286,7 @@ public partial class Calendar : ContentView
         {
             _daysOfWeek[currentColumn] = diw;
             //Get day name from the given order number
-            string strDayName = DateTimeFormatInfo.CurrentInfo.GetAbbreviatedDayName((DayOfWeek)Enum.ToObject(typeof(DayOfWeek), diw));
+            string strDayName = DateTimeFormatInfo.CurrentInfo.GetAbbreviatedDayName((DayOfWeek)diw);
 
             //Get label header style
             Application.Current.Resources.TryGetValue("Label-Semibold", out var labelStyle);
@@ -298,7 +298,7 @@ public partial class Calendar : ContentView
                 HorizontalOptions = new LayoutOptions(LayoutAlignment.Center, false),
                 VerticalOptions = new LayoutOptions(LayoutAlignment.Center, false),
                 Padding = new Thickness(margin),
-                Style = labelStyle != null ? (Style)labelStyle : null,
+                Style = (Style)labelStyle,
                 Text = strDayName
             };
             lblDay.SetBinding(Label.TextColorProperty, "UnselectedItemColor");
@@ -327,9 +327,7 @@ public partial class Calendar : ContentView
         for (int day = 1; day < DateTime.DaysInMonth(_currentYear, _currentMonth) + 1; day++)
         {
             DateTime dtCurrentDay = new DateTime(_currentYear, _currentMonth, day); //Current day
-            DateTime dtCurrentMonth = new DateTime(_currentYear, _currentMonth, 1);
-            dtCurrentMonth = dtCurrentMonth.AddMonths(1);
-            DateTime dtMonthEnd = dtCurrentMonth.AddDays(-1);
+            DateTime dtMonthEnd = new DateTime(_currentYear, _currentMonth, 1).AddMonths(1).AddDays(-1);
 
             DayItem diDay = new DayItem()
             {

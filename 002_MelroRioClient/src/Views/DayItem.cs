@@ -6,7 +6,7 @@ namespace MelroRio.Client.Views
     {
         private DateTime _date;
 
-        public static readonly BindableProperty IsSelectedProperty = BindableProperty.Create(propertyName: "IsSelected",
+        public static readonly BindableProperty IsSelectedProperty = BindableProperty.Create(propertyName: nameof(IsSelected),
               returnType: typeof(bool),
               declaringType: typeof(DayItem),
               defaultValue: false,
