@@ -334,12 +334,12 @@ namespace Firebase.Components
 
         [Register("builder", "(Lcom/google/firebase/components/Qualified;[Lcom/google/firebase/components/Qualified;)Lcom/google/firebase/components/Component$Builder;", "")]
         [JavaTypeParameters(new string[] { "T" })]
-        public static unsafe Builder InvokeBuilder(Qualified qualified, params Qualified[]? additionalRequirements)
+        public static unsafe Builder InvokeBuilder(Qualified qualified, params Qualified[]? additionalInterfaces)
         {
             // The params array becomes a new Java array and a local reference. That reference has
             // to be released in the finally block, or the local reference table fills up when this
             // is called in a loop.
-            IntPtr native_additionalRequirements = JNIEnv.NewArray(additionalRequirements);
+            IntPtr native_additionalInterfaces = JNIEnv.NewArray(additionalInterfaces);
             // The Java array is built before the try block, so it exists when the finally block
             // runs. After the call its elements are copied back into the managed array, so any
             // writes made by the Java side are visible to the caller. The local reference is
@@ -348,21 +348,21 @@ namespace Firebase.Components
             {
                 JniArgumentValue* __args = stackalloc JniArgumentValue[2];
                 __args[0] = new JniArgumentValue((qualified == null) ? IntPtr.Zero : qualified.Handle);
-                __args[1] = new JniArgumentValue(native_additionalRequirements);
+                __args[1] = new JniArgumentValue(native_additionalInterfaces);
                 var __rm = _members.StaticMethods.InvokeObjectMethod("builder.(Lcom/google/firebase/components/Qualified;[Lcom/google/firebase/components/Qualified;)Lcom/google/firebase/components/Component$Builder;", __args);
                 return Java.Lang.Object.GetObject<Builder>(__rm.Handle, JniHandleOwnership.TransferLocalRef)!;
             }
             finally
             {
-                if (additionalRequirements != null)
+                if (additionalInterfaces != null)
                 {
-                    JNIEnv.CopyArray(native_additionalRequirements, additionalRequirements);
-                    JNIEnv.DeleteLocalRef(native_additionalRequirements);
+                    JNIEnv.CopyArray(native_additionalInterfaces, additionalInterfaces);
+                    JNIEnv.DeleteLocalRef(native_additionalInterfaces);
                 }
                 // The KeepAlive calls come after the copy-back, so both managed objects outlive
                 // every use of their handles.
                 GC.KeepAlive(qualified);
-                GC.KeepAlive(additionalRequirements);
+                GC.KeepAlive(additionalInterfaces);
             }
         }
 
@@ -413,7 +413,7 @@ namespace Firebase.Components
 
         [Register("intoSet", "(Ljava/lang/Object;Lcom/google/firebase/components/Qualified;)Lcom/google/firebase/components/Component;", "")]
         [JavaTypeParameters(new string[] { "T" })]
-        public static unsafe Component IntoSet(Java.Lang.Object instance, Qualified set)
+        public static unsafe Component IntoSet(Java.Lang.Object instance, Qualified anInterface)
         {
             // ToLocalJniHandle creates a new local reference for the instance, and only this
             // method owns it. The finally block deletes it after the call, whether the call
@@ -423,9 +423,9 @@ namespace Firebase.Components
             {
                 JniArgumentValue* __args = stackalloc JniArgumentValue[2];
                 __args[0] = new JniArgumentValue(native_instance);
-                __args[1] = new JniArgumentValue((set == null) ? IntPtr.Zero : set.Handle);
+                __args[1] = new JniArgumentValue((anInterface == null) ? IntPtr.Zero : anInterface.Handle);
                 // The argument order must follow the JNI descriptor, which puts the object before
-                // the Qualified set.
+                // the Qualified interface.
                 var __rm = _members.StaticMethods.InvokeObjectMethod("intoSet.(Ljava/lang/Object;Lcom/google/firebase/components/Qualified;)Lcom/google/firebase/components/Component;", __args);
                 return Java.Lang.Object.GetObject<Component>(__rm.Handle, JniHandleOwnership.TransferLocalRef)!;
             }
@@ -433,13 +433,13 @@ namespace Firebase.Components
             {
                 JNIEnv.DeleteLocalRef(native_instance);
                 GC.KeepAlive(instance);
-                GC.KeepAlive(set);
+                GC.KeepAlive(anInterface);
             }
         }
 
         [Register("intoSet", "(Ljava/lang/Object;Ljava/lang/Class;)Lcom/google/firebase/components/Component;", "")]
         [JavaTypeParameters(new string[] { "T" })]
-        public static unsafe Component IntoSet(Java.Lang.Object instance, Java.Lang.Class set)
+        public static unsafe Component IntoSet(Java.Lang.Object instance, Java.Lang.Class anInterface)
         {
             // This method owns the local reference made for the instance, and the finally block
             // deletes it. The caller's managed peer stays alive through GC.KeepAlive.
@@ -448,7 +448,7 @@ namespace Firebase.Components
             {
                 JniArgumentValue* __args = stackalloc JniArgumentValue[2];
                 __args[0] = new JniArgumentValue(native_instance);
-                __args[1] = new JniArgumentValue((set == null) ? IntPtr.Zero : set.Handle);
+                __args[1] = new JniArgumentValue((anInterface == null) ? IntPtr.Zero : anInterface.Handle);
                 var __rm = _members.StaticMethods.InvokeObjectMethod("intoSet.(Ljava/lang/Object;Ljava/lang/Class;)Lcom/google/firebase/components/Component;", __args);
                 return Java.Lang.Object.GetObject<Component>(__rm.Handle, JniHandleOwnership.TransferLocalRef)!;
             }
@@ -456,41 +456,41 @@ namespace Firebase.Components
             {
                 JNIEnv.DeleteLocalRef(native_instance);
                 GC.KeepAlive(instance);
-                GC.KeepAlive(set);
+                GC.KeepAlive(anInterface);
             }
         }
 
         [Register("intoSetBuilder", "(Lcom/google/firebase/components/Qualified;)Lcom/google/firebase/components/Component$Builder;", "")]
         [JavaTypeParameters(new string[] { "T" })]
-        public static unsafe Builder IntoSetBuilder(Qualified set)
+        public static unsafe Builder IntoSetBuilder(Qualified anInterface)
         {
             try
             {
                 JniArgumentValue* __args = stackalloc JniArgumentValue[1];
-                __args[0] = new JniArgumentValue((set == null) ? IntPtr.Zero : set.Handle);
+                __args[0] = new JniArgumentValue((anInterface == null) ? IntPtr.Zero : anInterface.Handle);
                 var __rm = _members.StaticMethods.InvokeObjectMethod("intoSetBuilder.(Lcom/google/firebase/components/Qualified;)Lcom/google/firebase/components/Component$Builder;", __args);
                 return Java.Lang.Object.GetObject<Builder>(__rm.Handle, JniHandleOwnership.TransferLocalRef)!;
             }
             finally
             {
-                GC.KeepAlive(set);
+                GC.KeepAlive(anInterface);
             }
         }
 
         [Register("intoSetBuilder", "(Ljava/lang/Class;)Lcom/google/firebase/components/Component$Builder;", "")]
         [JavaTypeParameters(new string[] { "T" })]
-        public static unsafe Builder IntoSetBuilder(Java.Lang.Class set)
+        public static unsafe Builder IntoSetBuilder(Java.Lang.Class anInterface)
         {
             try
             {
                 JniArgumentValue* __args = stackalloc JniArgumentValue[1];
-                __args[0] = new JniArgumentValue((set == null) ? IntPtr.Zero : set.Handle);
+                __args[0] = new JniArgumentValue((anInterface == null) ? IntPtr.Zero : anInterface.Handle);
                 var __rm = _members.StaticMethods.InvokeObjectMethod("intoSetBuilder.(Ljava/lang/Class;)Lcom/google/firebase/components/Component$Builder;", __args);
                 return Java.Lang.Object.GetObject<Builder>(__rm.Handle, JniHandleOwnership.TransferLocalRef)!;
             }
             finally
             {
-                GC.KeepAlive(set);
+                GC.KeepAlive(anInterface);
             }
         }
 

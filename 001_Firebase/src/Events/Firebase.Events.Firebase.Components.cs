@@ -44,7 +44,7 @@ namespace Firebase.Events {
 			IntPtr local_p1 = JNIEnv.ToLocalJniHandle (p1);
 			try {
 				JniArgumentValue* __args = stackalloc JniArgumentValue [2];
-				__args [0] = new JniArgumentValue (((global::Java.Lang.Object?)p0) is null ? IntPtr.Zero : ((global::Java.Lang.Object?)p0).Handle);
+				__args [0] = new JniArgumentValue (p0 is null ? IntPtr.Zero : p0.Handle);
 				__args [1] = new JniArgumentValue (local_p1);
 				// The handle is bound between start and finish, so the wrapper is already mapped
 				// to its Java object when construction completes. TransferLocalRef takes over the
