@@ -22,7 +22,6 @@ namespace MelroRio.Client.Droid
                MainLauncher = false,
                ConfigurationChanges =
                 ConfigChanges.ScreenSize |
-                ConfigChanges.SmallestScreenSize |
                 ConfigChanges.Orientation |
                 ConfigChanges.UiMode |
                 ConfigChanges.ScreenLayout |
@@ -55,7 +54,7 @@ namespace MelroRio.Client.Droid
         void SetTheme()
         {
             // Applies only on API 30 and above. Lower versions keep the theme colours.
-            if ((int)Build.VERSION.SdkInt >= 30)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.R)
             {
                 Window?.SetStatusBarColor(Resources.GetColor(Resource.Color.colorPrimary, null));
                 Window?.SetNavigationBarColor(Resources.GetColor(Resource.Color.colorPrimary, null));
@@ -66,14 +65,13 @@ namespace MelroRio.Client.Droid
         {
             if (e.Action == MotionEventActions.Down)
             {
-                // This is the focused view, which need not be the touched one.
-                var touchedView = CurrentFocus;
-                if (touchedView != null)
+                var focusedView = CurrentFocus;
+                if (focusedView != null)
                 {
                     int[] location = new int[2];
-                    touchedView.GetLocationOnScreen(location);
+                    focusedView.GetLocationOnScreen(location);
                     // Bounds are in screen coordinates, which matches RawX and RawY.
-                    var viewRect = new Microsoft.Maui.Graphics.Rect(location[0], location[1], touchedView.Width, touchedView.Height);
+                    var viewRect = new Microsoft.Maui.Graphics.Rect(location[0], location[1], focusedView.Width, focusedView.Height);
 
                     int x = (int)e.RawX;
                     int y = (int)e.RawY;
@@ -82,14 +80,12 @@ namespace MelroRio.Client.Droid
                     // before the touch is dispatched.
                     if (!viewRect.Contains(x, y))
                     {
+                        if (focusedView.IsFocused)
                         {
-                            if (touchedView.IsFocused)
-                            {
-                                touchedView.ClearFocus();
-    
-                                var inputMethodManager = GetSystemService(InputMethodService) as InputMethodManager;
-                                inputMethodManager?.HideSoftInputFromWindow(touchedView.WindowToken, 0);
-                            }
+                            focusedView.ClearFocus();
+
+                            var inputMethodManager = GetSystemService(InputMethodService) as InputMethodManager;
+                            inputMethodManager?.HideSoftInputFromWindow(focusedView.WindowToken, HideSoftInputFlags.None);
                         }
                     }
                 }

@@ -1,7 +1,6 @@
 using Android.App;
 using Android.Runtime;
 using Microsoft.Maui;
-using Android.Runtime;
 using Microsoft.Maui.Hosting;
 using Plugin.FirebasePushNotifications;
 using System;

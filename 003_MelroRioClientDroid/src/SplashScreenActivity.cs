@@ -32,7 +32,7 @@ namespace MelroRio.Client.Droid
 
 				// Only on API 31 or higher, and only when the launch carried extras, does the main
 				// activity start with the icon splash style and finish this activity first.
-				if ((int)Android.OS.Build.VERSION.SdkInt >= 31)
+				if (Build.VERSION.SdkInt >= BuildVersionCodes.S)
 				{
 					bundle.PutInt("android.activity.splashScreenStyle", (int)SplashScreenStyle.Icon);
 					Finish();
